@@ -11,10 +11,12 @@ public class AutoRequestLoginProvider : Data.Sync.LoginProvider
 	[HideInInspector]
 	public bool busy = false;
 
+	protected LoginRequest loginRequestInstance;
+
 	public override void login()
 	{
 		busy = true;
-		LoginRequest loginRequestInstance = queue.getComponentAttachedToGameObject<LoginRequest>("LoginRequest");
+		loginRequestInstance = queue.getComponentAttachedToGameObject<LoginRequest>("LoginRequest");
 
 		// Hay elementos necesarios para el Queue que se definen afuera
 		loginRequestInstance.id = "login_expo_"+Random.Range(0, 99999).ToString("0000");
@@ -24,14 +26,32 @@ public class AutoRequestLoginProvider : Data.Sync.LoginProvider
 		loginRequestInstance.persistAfterFailed = true;
 		loginRequestInstance.initialize("http://www.test");
 
+		loginRequestInstance.OnComplete += OnRemoteLoginComplete;
 		loginRequestInstance.OnComplete += OnLoginSuccessfull;
 		loginRequestInstance.OnFailed += OnRemoteLoginFailed;
 		queue.addPriorityRequest(loginRequestInstance);
 	}
 
+	// Runs before OnLoginSuccessfull, which reads userId and isLoggedIn.
+	protected void OnRemoteLoginComplete(string requestId)
+	{
+		busy = false;
+		userId = loginRequestInstance.data.userId;
+		isLoggedIn = true;
+	}
+
 	protected void OnRemoteLoginFailed(string requestId)
 	{
-		if (OnLoginFail != null)
+		busy = false;
+		isLoggedIn = false;
+		if (loginRequestInstance.serverOutOfReach)
+		{
+			if (OnServerOutOfReach != null)
+			{
+				OnServerOutOfReach("out of reach");
+			}
+		}
+		else if (OnLoginFail != null)
 		{
 			OnLoginFail("failed");
 		}

@@ -153,7 +153,7 @@ public class BombAnimation : MonoBehaviour
 	{
 		for(int i= 0; i < cellsInRange.Count; i++)
 		{
-			if (cellsInRange[i].contentType != Piece.EType.MATCH && cellsInRange[i].contentType  != Piece.EType.EMPTY)
+			if (cellsInRange[i].contentType != Piece.EType.MATCH && cellsInRange[i].contentType  != Piece.EType.NONE)
 			{
 				if (cellsInRange[i].contentType != Piece.EType.BOMB)
 				{

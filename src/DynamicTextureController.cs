@@ -31,7 +31,7 @@ public class DynamicTextureController : CachedMonoBehaviour
 			// With no type chosen, the handler is picked from the first UI component found,
 			// checked in order: Image, then SpriteRenderer, then Text. With none of these present,
 			// nothing is spawned.
-			if (resourceType == DYNAMIC_RESOURCE_TYPE.NONE)
+			if (resourceType == DYNAMIC_RESOURCE_TYPE.AUTOMATIC)
 			{
 				Image controllerImage = GetComponent<Image>();
 				if (controllerImage != null)

@@ -20,7 +20,7 @@ public class ExplodeAnimation : MonoBehaviour
 	{
 		// Empty cells get no animation, isAnimating stays false, so the removal coroutine
 		// completes on its first check.
-		if (currentCell.contentType == Piece.EType.EMPTY)
+		if (currentCell.contentType == Piece.EType.NONE)
 			return;
 		isAnimating = true;
 		explodedCell = currentCell;

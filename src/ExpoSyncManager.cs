@@ -7,8 +7,9 @@ public class ExpoSyncManager : SingleServiceSyncManager<ExpoSyncManager>
 	public Action OnUserSyncComplete;
 	public ExpoUserManager localData;
 
-	protected void StartManager()
+	public override void StartManager()
 	{
+		base.StartManager();
 		server.getDataMaxFailCountAllowed = 1;
 	}
 
@@ -46,8 +47,14 @@ public class ExpoSyncManager : SingleServiceSyncManager<ExpoSyncManager>
 
 	protected override void OnDataReceived(string fullData)
 	{
-		localData.mergeCurrentUserWithRemote(JsonUtility.FromJson<User>(fullData));
-		localData.updateCurrentUserAssets();
+		// An empty answer: the server has nothing newer than the local version.
+		if (!string.IsNullOrEmpty(fullData)) {
+			localData.mergeCurrentUserWithRemote(JsonUtility.FromJson<User>(fullData));
+			localData.updateCurrentUserAssets();
+		}
+		isGettingData = false;
+		if (OnUserSyncComplete != null)
+			OnUserSyncComplete();
 	}
 
 	protected override void doOfflineLogin() {

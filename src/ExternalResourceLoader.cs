@@ -104,6 +104,25 @@ public class ExternalResourceLoader : MonoBehaviour {
 
 			Debug.Log("<color=#ff00ffff>Invalid URI["+uri+"]");
 		}
+
+		isDownloading = false;
+		downloadError = downloadFailed;
+		if (downloadFailed)
+		{
+			if (OnDownloadError != null)
+				OnDownloadError(_id);
+			yield break;
+		}
+
+		// Saved as persistentDataPath/ExternalResources/<id><the URI's extension>
+		string folder = Path.Combine(Application.persistentDataPath, "ExternalResources");
+		Directory.CreateDirectory(folder);
+		infoTarget.localURI = Path.Combine(folder, _id + Path.GetExtension(new Uri(uri).AbsolutePath));
+		File.WriteAllBytes(infoTarget.localURI, remoteRequest.bytes);
+		remoteRequest.Dispose();
+		loadInRAM();
+		if (OnDownloadComplete != null)
+			OnDownloadComplete(_id);
 	}
 
 	public void loadInRAM() {

@@ -16,7 +16,8 @@ public class ExternalResourcesManager : MonoBehaviour {
 
 	public List<ExternalResource> resources = new List<ExternalResource>();
 
-	public List<ExternalResourcesManager> downloading = new List<ExternalResourcesManager>();
+	// Loaders to download: started by Update, dropped when they end.
+	public List<ExternalResourceLoader> downloading = new List<ExternalResourceLoader>();
 
 	public List<ExternalResourcesManager> loading = new List<ExternalResourcesManager>();
 
@@ -26,6 +27,42 @@ public class ExternalResourcesManager : MonoBehaviour {
 	/// </summary>
 	/// <param name="targetResource">Target resource.</param>
 	protected void OnResourceAdded(ExternalResource targetResource) {
+		resources.Add(targetResource);
+		targetResource.OnCleanRAMMemory += OnResourceCleanRAMMemory;
+		targetResource.OnRemove += OnRemoveResource;
+		targetResource.OnEraseLocalFile += OnResourceEraseLocalFile;
+
+		GameObject holder = new GameObject(targetResource.id);
+		holder.transform.SetParent(transform);
+		ExternalResourceLoader loader = holder.AddComponent<ExternalResourceLoader>();
+		loader.infoTarget = targetResource;
+		loader.OnDownloadComplete += OnDownloadEnded;
+		loader.OnDownloadError += OnDownloadEnded;
+		loaders.Add(loader);
+		downloading.Add(loader);
+	}
+
+	protected void Awake() {
+		ExternalResource.OnAdded += OnResourceAdded;
+	}
+
+	protected void OnDestroy() {
+		ExternalResource.OnAdded -= OnResourceAdded;
+	}
+
+	protected void Update() {
+		ExternalResourceLoader[] pending = downloading.ToArray();
+		for (int i = 0; i < pending.Length; i++) {
+			if (pending[i].existResourceInLocal()) {
+				downloading.Remove(pending[i]);
+			} else if (!pending[i].isDownloading) {
+				pending[i].Download();
+			}
+		}
+	}
+
+	protected void OnDownloadEnded(string id) {
+		downloading.Remove(getLoaderById(id));
 	}
 
 	protected void OnResourceCleanRAMMemory(string id) {
@@ -50,6 +87,7 @@ public class ExternalResourcesManager : MonoBehaviour {
 			request.releaseRAM();
 			request.eraseLocalFile();
 			loaders.Remove(request);
+			downloading.Remove(request);
 			GameObject.Destroy(request.gameObject);
 		}
 	}
@@ -60,6 +98,10 @@ public class ExternalResourcesManager : MonoBehaviour {
 			request.cancelDownload();
 			request.releaseRAM();
 			request.eraseLocalFile();
+			// Fetched again by Update, once the resource has taken its new URI.
+			if (!downloading.Contains(request)) {
+				downloading.Add(request);
+			}
 		}
 	}
 

@@ -21,17 +21,19 @@ public class LoginRequest : RemoteRequest<AfterLoginResponse>
 
 	public override void initialize(string path)
 	{
-		request = new BestHTTP.HTTPRequest(new System.Uri(getCompletePath(path)), BestHTTP.HTTPMethods.Get);
+		request = new BestHTTP.HTTPRequest(new System.Uri(getCompletePath(path)), BestHTTP.HTTPMethods.Post);
 
 		request.ConnectTimeout = System.TimeSpan.FromSeconds(timeBeforeTimeout);
 		request.Timeout = System.TimeSpan.FromSeconds(timeBeforeTimeout*3);
 
 		request.FormUsage = BestHTTP.Forms.HTTPFormUsage.UrlEncoded;
+		request.AddField("username", username);
+		request.AddField("password", password);
 	}
 
 	public override bool hasError()
 	{
 		// me aseguro que el campo data este limpio
-		return data == null || !data.error.isEmpty();
+		return data == null || (data.error != null && !data.error.isEmpty());
 	}
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif
-using JSONAPI;
 
 
 public abstract class Manager : CachedMonoBehaviour

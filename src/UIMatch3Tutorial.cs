@@ -47,6 +47,7 @@ public class UIMatch3Tutorial : UITutorialController
         phase1ScalableContaier.gameObject.SetActive(true);
         StartCoroutine("tutorialPhase1Animation");
         phase2.SetActive(false);
+        phase2Piece.SetActive(true);
 		switchGridPieces(false);
 		instructionsPhase1.gameObject.SetActive(true);
 		instructionsPhase2.gameObject.SetActive(false);

@@ -164,7 +164,7 @@ public class UIPopScreenIAPs : UIScreen
             Manager<AnalyticsManager>.GetInstance().RegisterWithParameters("IAP", new KeyValuePair<string, string>("product", "noAds"), new KeyValuePair<string, string>("place", "popUp"), new KeyValuePair<string, string>("promo", IAPManager.GetIAPManager().IsPromoActive() ? "yes" : "no"), new KeyValuePair<string, string>("session", Manager<SessionManager>.GetInstance().GetSessionNumber().ToString()));
         }
 
-        if(productType == PRODUCT_VALUE_TYPE.CURRENCY)
+        if(productType == PRODUCT_VALUE_TYPE.SOFT_CURRENCY)
         {
             Manager<AnalyticsManager>.GetInstance().RegisterWithParameters("IAP", new KeyValuePair<string, string>("product", "softCurrency"), new KeyValuePair<string, string>("place", "popUp"), new KeyValuePair<string, string>("promo", IAPManager.GetIAPManager().IsPromoActive() ? "yes" : "no"), new KeyValuePair<string, string>("session", Manager<SessionManager>.GetInstance().GetSessionNumber().ToString()));
         }

@@ -78,6 +78,8 @@ public class User : BasicData
 		letterSoupGame = new BasicGame();
 		triviaGame = new BasicGame();
 		hangGame = new BasicGame();
+		mainLogoHorizontal = new ExternalResource();
+		mainLogoVertical = new ExternalResource();
 		version = 0;
 		interfaceColors = new List<SerializableColor>();
 		fontColors = new List<SerializableColor>();
