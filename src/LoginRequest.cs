@@ -34,6 +34,6 @@ public class LoginRequest : RemoteRequest<AfterLoginResponse>
 	public override bool hasError()
 	{
 		// me aseguro que el campo data este limpio
-		return data == null || (data.error != null && !data.error.isEmpty());
+		return data == null || !data.error.isEmpty();
 	}
 }
