@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // Plays the player's hands and eyes: each typed command of the README, against the running scenes.
@@ -97,6 +98,11 @@ public class Host
 	// tap CLASS.METHOD [ARG ...] [#INDEX]: calls the public method on the active CLASS component, as a button wired to it.
 	private void Tap(string[] words)
 	{
+		if (InputIsOff())
+		{
+			output.WriteLine("input is off");
+			return;
+		}
 		int dot = words[1].LastIndexOf('.');
 		string className = words[1].Substring(0, dot);
 		string methodName = words[1].Substring(dot + 1);
@@ -138,6 +144,24 @@ public class Host
 			return;
 		}
 		output.WriteLine("no method " + methodName + " with " + args.Count + " arguments on " + className);
+	}
+
+	// A scene with EventSystems but none active and enabled takes no UI input.
+	private static bool InputIsOff()
+	{
+		bool any = false;
+		foreach (GameObject root in EngineHost.GetRootObjects())
+		{
+			foreach (EventSystem system in root.GetComponentsInChildren<EventSystem>(true))
+			{
+				if (system.isActiveAndEnabled)
+				{
+					return false;
+				}
+				any = true;
+			}
+		}
+		return any;
 	}
 
 	// The active components of a class, in hierarchy order.
