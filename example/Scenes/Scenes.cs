@@ -12,6 +12,7 @@ public static class Scenes
 		Host.Commands.Clear();
 		EngineHost.RegisterScene("BootstrapScene", BuildBootstrap);
 		KioskScene.Register();
+		MemoryScene.Register();
 	}
 
 	// Until the game's UI is in the build, the first scene holds the player's data.
