@@ -13,6 +13,7 @@ public static class Scenes
 		EngineHost.RegisterScene("BootstrapScene", BuildBootstrap);
 		KioskScene.Register();
 		MemoryScene.Register();
+		SamplesScene.Register();
 	}
 
 	// Until the game's UI is in the build, the first scene holds the player's data.
