@@ -11,6 +11,7 @@ public static class Scenes
 		Host.ShowParts.Clear();
 		Host.Commands.Clear();
 		EngineHost.RegisterScene("BootstrapScene", BuildBootstrap);
+		BoardScene.Register();
 	}
 
 	// Until the game's UI is in the build, the first scene holds the player's data.
