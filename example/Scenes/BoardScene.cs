@@ -45,7 +45,7 @@ public static class BoardScene
 	};
 
 	// Board letters by Piece.EColor (NONE, RED, PINK, GREEN, BLUE, PURPLE, GREY, SOFT, BOMB).
-	const string Letters = ".RPGBVY$*";
+	const string Letters = ".RPGBVYCX";
 
 	static readonly Color[] PieceColors = { Color.white, new Color(0.9f, 0.2f, 0.2f), new Color(1f, 0.5f, 0.8f),
 		new Color(0.2f, 0.8f, 0.3f), new Color(0.2f, 0.4f, 0.9f), new Color(0.6f, 0.3f, 0.8f), new Color(0.5f, 0.5f, 0.5f),
@@ -272,7 +272,7 @@ public static class BoardScene
 		return game;
 	}
 
-	// The board (rows from the top, letters by colour, '*' a bomb square, a digit an armed bomb's count, '+' a
+	// The board (rows from the top, letters by colour, 'X' a bomb square, a digit an armed bomb's count, '+' a
 	// square in a match), the pieces left and the three waiting pieces in their current rotation.
 	static void Show(TextWriter output)
 	{
@@ -282,7 +282,7 @@ public static class BoardScene
 			return;
 		}
 		CellsManager cells = game.cellManager;
-		output.WriteLine("board: score " + game.GetCurrentScore() + ", R red P pink G green B blue V purple Y grey $ coin * bomb, digit = armed bomb");
+		output.WriteLine("board: score " + game.GetCurrentScore() + " (R red P pink G green B blue V purple Y grey C coin X bomb, a digit an armed bomb's count; in a waiting piece the lower-case square is the one drag puts on COL ROW)");
 		output.WriteLine("   01234567");
 		for (int row = 0; cells.getCellAt(0, row) != null; row++)
 		{
@@ -327,12 +327,13 @@ public static class BoardScene
 					return '!';
 				if (cell.bombPower.isBombActive)
 					return (char)('0' + Mathf.Clamp(cell.bombPower.currentCount, 0, 9));
-				return '*';
+				return 'X';
 		}
 		return Letters[(int)cell.contentColor];
 	}
 
-	// The piece's squares as rows of letters, top row first.
+	// The piece's squares as rows of letters, top row first; the first square (the one `drag` puts on the cell) in
+	// lower case.
 	static List<string> PieceLines(Piece piece)
 	{
 		List<Vector2> coordinates = piece.coordinatesForPosition[piece.CurrentRotation].coordinates;
@@ -351,7 +352,7 @@ public static class BoardScene
 			for (int i = 0; i < coordinates.Count && i < piece.colors.Length; i++)
 			{
 				if ((int)coordinates[i].y == y)
-					line[(int)coordinates[i].x - minX] = Letters[(int)piece.colors[i]];
+					line[(int)coordinates[i].x - minX] = i == 0 ? char.ToLowerInvariant(Letters[(int)piece.colors[i]]) : Letters[(int)piece.colors[i]];
 			}
 			lines.Add(new string(line));
 		}
