@@ -10,14 +10,7 @@ public static class Scenes
 	{
 		Host.ShowParts.Clear();
 		Host.Commands.Clear();
-		EngineHost.RegisterScene("BootstrapScene", BuildBootstrap);
+		GameScenes.Register();
 		BoardScene.Register();
-	}
-
-	// Until the game's UI is in the build, the first scene holds the player's data.
-	public static void BuildBootstrap()
-	{
-		GameObject data = new GameObject("DataManager");
-		data.AddComponent<DataManager>();
 	}
 }
