@@ -421,9 +421,11 @@ public class GiftManager : Data.LocalDataManager<GiftData>
 				OnInternetAccessChecked(internetConnectionFounded);	
 			}
 
-			// On failure, polling is rescheduled after the longer retry delay.
+			// On failure, polling is rescheduled after the longer retry delay, with a fresh test
+			// (a plain poll would re-read the cached failure).
 			if(!internetConnectionFounded)
 			{
+				forceConnectivityTesting = true;
 				RestartInternetSearch(secondstoTryInternetconnectionIfNotFounded);
 			}
 		}

@@ -29,6 +29,8 @@ public class UIPopScreenGift : UIScreen
 
     List<UICurrencyObject> allSpawnedCurrency = new List<UICurrencyObject>();
     bool isPlayingGift = false;
+    // Coins of the collected reward not spawned yet (credited at once if the pop-up closes first).
+    uint currencyNotSpawned = 0;
      
     public override void Activate(ScreenChangedEventHandler screenChangeCallback)
     {
@@ -63,8 +65,8 @@ public class UIPopScreenGift : UIScreen
 
     public override void Deactivate(ScreenChangedEventHandler screenChangeCallback)
     {
-        // Coins still in flight are credited at once here, so closing mid-animation never loses
-        // reward.
+        // Coins still in flight or not yet spawned are credited at once here, so closing
+        // mid-animation never loses reward.
         DespawnAllCurrency();
         treasureBox.ResetTrigger("mustOpen");
         treasureBox.ResetTrigger("mustClose");
@@ -81,7 +83,8 @@ public class UIPopScreenGift : UIScreen
 
         // Each coin not yet arrived is worth one unit; arrived coins were already credited and
         // removed by CurrencyFinished.
-        uint directAdd = (uint)allSpawnedCurrency.Count;
+        uint directAdd = (uint)allSpawnedCurrency.Count + currencyNotSpawned;
+        currencyNotSpawned = 0;
 
         while (allSpawnedCurrency.Count > 0)
         {
@@ -150,6 +153,7 @@ public class UIPopScreenGift : UIScreen
     IEnumerator SpawnCurrencyRoutine(uint currencyToSpawn)
     {
         isPlayingGift = true;
+        currencyNotSpawned += currencyToSpawn;
         treasureBox.SetTrigger("mustOpen");
         float animLength = 0;
         // The trigger only takes effect on a later frame, so this polls until the open clip is
@@ -191,6 +195,7 @@ public class UIPopScreenGift : UIScreen
                     // origin.
                     nuCurrency.MoveFromTo(spawnCurrencyOrigin, spawnCurrencyTarget, Random.Range(minSpawnRadius, maxSpawnRadius), Random.Range(minCurrencyDuration, maxCurrencyDuration), CurrencyFinished, true);
                     ++spawnedCurrency;
+                    --currencyNotSpawned;
                 }
 
                 yield return new WaitForSeconds(Random.Range(minWaitBetweenSpawns, maxWaitBetweenSpawns));

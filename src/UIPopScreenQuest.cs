@@ -18,6 +18,8 @@ public class UIPopScreenQuest : UIScreen
     public RectTransform spawnCurrencyOrigin;
     public RectTransform spawnCurrencyTarget;
     private List<UICurrencyObject> allSpawnedCurrency = new List<UICurrencyObject>();
+    // Coins of the collected reward not spawned yet (credited at once if the pop-up closes first).
+    private uint currencyNotSpawned = 0;
     public float minSpawnRadius = 0.5f;
     public float maxSpawnRadius = 1.0f;
     public int maxCurrencyToSpawnPerTry = 3;
@@ -81,8 +83,8 @@ public class UIPopScreenQuest : UIScreen
 	}
 
     /// <summary>
-    /// Stops the spawn routine and credits every coin still in flight, so closing the pop-up
-    /// mid-animation loses no reward.
+    /// Stops the spawn routine and credits every coin still in flight or not yet spawned, so
+    /// closing the pop-up mid-animation loses no reward.
     /// </summary>
     private void DespawnAllCurrency()
     {
@@ -91,7 +93,8 @@ public class UIPopScreenQuest : UIScreen
 
         // Counted before the list is emptied; each despawned coin is worth one unit, the same as a
         // coin that lands in CurrencyFinished.
-        int currencyCount = allSpawnedCurrency.Count;
+        int currencyCount = allSpawnedCurrency.Count + (int)currencyNotSpawned;
+        currencyNotSpawned = 0;
         while (allSpawnedCurrency.Count > 0)
         {
             UICurrencyObject cObj = allSpawnedCurrency[0];
@@ -413,6 +416,7 @@ public class UIPopScreenQuest : UIScreen
     IEnumerator SpawnCurrencyRoutine(uint currencyToSpawn)
     {
         int spawnedCurrency = 0;
+        currencyNotSpawned += currencyToSpawn;
         while (spawnedCurrency < currencyToSpawn)
         {
             // Get a random amount to spawn.
@@ -440,6 +444,7 @@ public class UIPopScreenQuest : UIScreen
                         Random.Range(minCurrencyDuration, maxCurrencyDuration), CurrencyFinished);
 
                     ++spawnedCurrency;
+                    --currencyNotSpawned;
                 }
 
                 // Wait a little bit before spawning each.

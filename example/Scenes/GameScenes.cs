@@ -35,6 +35,8 @@ public static class GameScenes
 		};
 		Host.ShowParts.Add(ShowSounds);
 		Host.ShowParts.Add(ShowExampleGame);
+		Host.ShowParts.Add(ShowNotifications);
+		Host.ShowParts.Add(ShowCoinPulse);
 	}
 
 	// The jingle: the splash waits for it, then the loading screen shows until the main scene is up.
@@ -56,6 +58,13 @@ public static class GameScenes
 		meta.mainSceneId = Example;
 		meta.mainMenuScreenId = "MainMenu";
 		MainScene.BuildScreens();
+		for (int i = 0; i < meta.introManagers.Length; i++)
+		{
+			if (meta.introManagers[i] is MissionsManager)
+			{
+				BuildExampleMissions((MissionsManager)meta.introManagers[i]);
+			}
+		}
 		GameManagerExample game = MainScene.BuildExampleGame();
 		meta.gameManager = game;
 		MainScene.AddMetaPools(game);
@@ -225,6 +234,21 @@ public static class GameScenes
 		};
 		missions.universalSprites = new Sprite[] { NamedSprite("SCORE"), NamedSprite("MATCH"), NamedSprite("WAVE") };
 		missions.waveCompleteSpriteUniversalName = "WAVE";
+		// A wave of 3 of them; its reward is waveReward + waveExtraReward x wave, then 5 minutes until the next.
+		missions.missionsInWave = 3;
+		missions.waveReward = 50;
+		missions.waveExtraReward = 5;
+		missions.cooldownBetweenWavesInMinutes = 5;
+	}
+
+	// GameManagerExample's keys Q, W, E, R, T advance "m1" to "m5" (3 presses each in the first wave).
+	static void BuildExampleMissions(MissionsManager missions)
+	{
+		missions.allMissions = new Mission[5];
+		for (int i = 0; i < missions.allMissions.Length; i++)
+		{
+			missions.allMissions[i] = Mission("m" + (i + 1), 3, 1, MISSION_SPRITE_TYPE.UNIVERSAL, i % 2 == 0 ? "SCORE" : "MATCH");
+		}
 	}
 
 	static Mission Mission(string id, uint objective, uint perWave, MISSION_SPRITE_TYPE type, string sprite)
@@ -339,6 +363,27 @@ public static class GameScenes
 				{
 					output.WriteLine("  " + text.name + ": " + text.text);
 				}
+			}
+		}
+	}
+
+	// What the device has scheduled (the local notifications).
+	static void ShowNotifications(TextWriter output)
+	{
+		foreach (ScheduledNotification notification in DeviceNotifications.Scheduled)
+		{
+			output.WriteLine("notification " + notification.name + " at " + notification.fireDate.ToString("yyyy-MM-dd HH:mm:ss"));
+		}
+	}
+
+	// The main menu's coin counter while a landing coin makes it pulse.
+	static void ShowCoinPulse(TextWriter output)
+	{
+		foreach (CurrencyButtonAnimator counter in Host.FindAllActive<CurrencyButtonAnimator>())
+		{
+			if (counter.holder.localScale != counter.startScale)
+			{
+				output.WriteLine("coin counter pulsing");
 			}
 		}
 	}

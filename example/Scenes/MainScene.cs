@@ -11,6 +11,9 @@ public static class MainScene
 	public const string IntroId = "Intro";
 	public const string LoadingId = "BootstrapScene";
 
+	// The main menu's coin counter: the gift's and the missions' coins fly into it.
+	static RectTransform coinCounter;
+
 	public static void Build()
 	{
 		MetaGameManager meta = GameScenes.BuildManagers(true);
@@ -115,7 +118,13 @@ public static class MainScene
 		Transform t = screen.transform;
 		menu.playButton = Button("OnPlayButtonPressed", t, "Play");
 		menu.audioButtonController = AudioButton(t);
-		menu.currencyLabel = Label("Coins", Button("OnIAPStoreButtonPressed", t, "+").transform, "");
+		GameObject coins = Button("OnIAPStoreButtonPressed", t, "+");
+		menu.currencyLabel = Label("Coins", coins.transform, "");
+		coinCounter = coins.GetComponent<RectTransform>();
+		coinCounter.position = new Vector3(0, 800, 0);
+		CurrencyButtonAnimator pulse = coins.AddComponent<CurrencyButtonAnimator>();
+		pulse.holder = coinCounter;
+		pulse.finalScale = new Vector3(1.2f, 1.2f, 1f);
 		menu.currentLivesText = Label("Lives", Button("OnLifeButtonPressed", t, "Lives").transform, "");
 		menu.infiniteLives = Icon("InfiniteLives", t, "∞");
 		GameObject gift = Button("OnPrizeButtonPressed", t, "Gift");
@@ -355,8 +364,7 @@ public static class MainScene
 		gift.giftReadyHolder = Button("OnGetRewardButtonPressed", t, "Open the chest");
 		gift.spawnedCurrencyHolder = Node("Coins", t).GetComponent<RectTransform>();
 		gift.spawnCurrencyOrigin = Node("CoinsFrom", t).GetComponent<RectTransform>();
-		gift.spawnCurrencyTarget = Node("CoinsTo", t).GetComponent<RectTransform>();
-		gift.spawnCurrencyTarget.position = new Vector3(0, 800, 0);
+		gift.spawnCurrencyTarget = coinCounter;
 		Animator box = Node("TreasureBox", t).AddComponent<Animator>();
 		box.AddState("WaitForOpen", "Treasure@Idle", 1f, true);
 		box.AddState("Open", "Treasure@Open", 1f, false);
@@ -420,8 +428,7 @@ public static class MainScene
 		quest.waveCooldownObjects = new GameObject[] { quest.waveCooldown.gameObject };
 		quest.spawnedCurrencyHolder = Node("Coins", t).GetComponent<RectTransform>();
 		quest.spawnCurrencyOrigin = Node("CoinsFrom", t).GetComponent<RectTransform>();
-		quest.spawnCurrencyTarget = Node("CoinsTo", t).GetComponent<RectTransform>();
-		quest.spawnCurrencyTarget.position = new Vector3(0, 800, 0);
+		quest.spawnCurrencyTarget = coinCounter;
 		return popUp;
 	}
 
