@@ -37,6 +37,7 @@ public static class GameScenes
 		Host.ShowParts.Add(ShowExampleGame);
 		Host.ShowParts.Add(ShowNotifications);
 		Host.ShowParts.Add(ShowCoinPulse);
+		Host.ShowParts.Add(ShowMission);
 	}
 
 	// The jingle: the splash waits for it, then the loading screen shows until the main scene is up.
@@ -226,11 +227,11 @@ public static class GameScenes
 	{
 		missions.allMissions = new Mission[]
 		{
-			Mission("score", 100, 50, MISSION_SPRITE_TYPE.UNIVERSAL, "SCORE"),
-			Mission("matches", 3, 2, MISSION_SPRITE_TYPE.UNIVERSAL, "MATCH"),
-			Mission("red", 10, 5, MISSION_SPRITE_TYPE.SKIN, "block"),
-			Mission("blue", 10, 5, MISSION_SPRITE_TYPE.SKIN, "block"),
-			Mission("green", 10, 5, MISSION_SPRITE_TYPE.SKIN, "block")
+			Mission("score", 30, 20, MISSION_SPRITE_TYPE.UNIVERSAL, "SCORE"),
+			Mission("matches", 2, 1, MISSION_SPRITE_TYPE.UNIVERSAL, "MATCH"),
+			Mission("red", 1, 1, MISSION_SPRITE_TYPE.SKIN, "block"),
+			Mission("blue", 1, 1, MISSION_SPRITE_TYPE.SKIN, "block"),
+			Mission("green", 1, 1, MISSION_SPRITE_TYPE.SKIN, "block")
 		};
 		missions.universalSprites = new Sprite[] { NamedSprite("SCORE"), NamedSprite("MATCH"), NamedSprite("WAVE") };
 		missions.waveCompleteSpriteUniversalName = "WAVE";
@@ -373,6 +374,16 @@ public static class GameScenes
 		foreach (ScheduledNotification notification in DeviceNotifications.Scheduled)
 		{
 			output.WriteLine("notification " + notification.name + " at " + notification.fireDate.ToString("yyyy-MM-dd HH:mm:ss"));
+		}
+	}
+
+	// The Quests pop-up's mission icon names no colour: which mission is the current one.
+	static void ShowMission(TextWriter output)
+	{
+		if (Host.FindAllActive<UIPopScreenQuest>().Count > 0)
+		{
+			MissionsManager missions = MissionsManager.GetMissionManager();
+			output.WriteLine("current mission: " + missions.GetCurrentMissionId() + " (wave " + missions.GetCurrentWaveCounter() + ")");
 		}
 	}
 
