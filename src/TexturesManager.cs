@@ -146,11 +146,8 @@ public class TexturesManager : Manager<TexturesManager> {
 				SetSkin(currentSkinId);
 			}
         } else {
-            // A skin that allows multiple was never passed to SetSkin, so its texture is loaded
-            // here instead.
-            if (allSkins [skinMapId].allowMultiple) {
-				LoadTextureIfNeeded(allSkins[skinMapId], false);
-            }
+            // The saved skin was never passed to SetSkin, so its texture is loaded here instead.
+            LoadTextureIfNeeded(allSkins[skinMapId], false);
         }
 
 		// Load any multiple Skin

@@ -31,6 +31,7 @@ public class UISkinStoreSlot : CachedMonoBehaviour {
 
 	public void UpdateSlot() {
 		blockedImage.color = relatedSkinData.relatedColor;
+		priceText.text = relatedSkinData.price.ToString();
 		skinEquippedImage.color = relatedSkinData.relatedColor;
 
 		blockedHolder.SetActive (!relatedSkinData.isPurchased);

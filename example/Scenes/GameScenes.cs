@@ -35,6 +35,8 @@ public static class GameScenes
 		};
 		Host.ShowParts.Add(ShowSounds);
 		Host.ShowParts.Add(ShowExampleGame);
+		Host.ShowParts.Add(MainScene.ShowStore);
+		Host.ShowParts.Add(MainScene.ShowLooks);
 	}
 
 	// The jingle: the splash waits for it, then the loading screen shows until the main scene is up.
@@ -149,42 +151,62 @@ public static class GameScenes
 		return item;
 	}
 
-	// Themes and skins as sprite sheets under Resources/Textures (texture + JSON); the first of each is owned.
+	// Themes and skins as sprite sheets under Resources/Textures (texture + JSON); the first of each group is owned.
+	// Block skins (gameplay id "block") replace each other; coin skins ("coin") allow multiple: equipped beside the
+	// block skin, they never become the current skin. A theme's specialId names its font.
 	public static void BuildTextures(TexturesManager textures)
 	{
 		textures.allThemes = new DynamicResource[]
 		{
-			Resource("day", "day", "day_data", "background", "regular", true),
-			Resource("night", "night", "night_data", "background", "regular", false)
+			Resource("day", "background", "regular", true, false),
+			Resource("night", "background", "rounded", false, false),
+			Resource("forest", "background", "regular", false, false)
 		};
 		textures.allSkins = new DynamicResource[]
 		{
-			Resource("classic", "classic", "classic_data", "block", "block", true),
-			Resource("candy", "candy", "candy_data", "block", "block", false),
-			Resource("stone", "stone", "stone_data", "block", "block", false)
+			Resource("classic", "block", "block", true, false),
+			Resource("candy", "block", "block", false, false),
+			Resource("stone", "block", "block", false, false),
+			Resource("neon", "block", "block", false, false),
+			Resource("gold", "coin", "coin", true, true),
+			Resource("ruby", "coin", "coin", false, true)
 		};
-		textures.allFonts = new DynamicResource[] { Resource("regular", "Regular", "", "", "", true) };
+		textures.allFonts = new DynamicResource[]
+		{
+			Resource("regular", "", "", true, false), Resource("rounded", "", "", false, false)
+		};
+		textures.allFonts[0].textureName = "Regular";
+		textures.allFonts[1].textureName = "Rounded";
 	}
 
-	static DynamicResource Resource(string id, string texture, string data, string sprite, string specialId, bool owned)
+	// A sheet named after the resource: texture <id>, sprite data <id>_data.
+	static DynamicResource Resource(string id, string sprite, string specialId, bool owned, bool allowMultiple)
 	{
 		DynamicResource resource = new DynamicResource();
 		resource.resourceId = id;
-		resource.textureName = texture;
-		resource.textAssetName = data;
+		resource.textureName = id;
+		resource.textAssetName = id + "_data";
 		resource.spriteName = sprite;
 		resource.specialId = specialId;
+		resource.allowMultiple = allowMultiple;
 		resource.isUnlocked = owned;
 		resource.isActive = owned;
 		return resource;
 	}
 
-	// Skins sold for coins (ids as TexturesManager's), themes won by pieces, the soft currency.
+	// Skins sold for coins (ids as TexturesManager's), themes won by pieces (one a skin bought; the store's theme
+	// slot has a lock block a piece), the soft currency.
+	public const int ThemePieces = 3;
+
 	public static void BuildStore(StoreManager store)
 	{
-		store.allSkinDatas = new SkinStoreData[] { Skin("classic", 0), Skin("candy", 500), Skin("stone", 1000) };
-		store.allThemeDatas = new ThemeStoreData[] { Theme("day"), Theme("night") };
-		store.themeSprites = new Sprite[] { NamedSprite("day"), NamedSprite("night") };
+		store.allSkinDatas = new SkinStoreData[]
+		{
+			Skin("classic", 0, Color.white), Skin("candy", 300, new Color(1f, 0.5f, 0.8f)), Skin("stone", 500, Color.grey),
+			Skin("neon", 800, new Color(0.2f, 1f, 1f)), Skin("gold", 0, Color.yellow), Skin("ruby", 200, Color.red)
+		};
+		store.allThemeDatas = new ThemeStoreData[] { Theme("day"), Theme("night"), Theme("forest") };
+		store.themeSprites = new Sprite[] { NamedSprite("day"), NamedSprite("night"), NamedSprite("forest") };
 		CurrencyData coins = new CurrencyData();
 		coins.uniqueId = "SOFT_CURRENCY";
 		coins.associatedSprite = NamedSprite("coin");
@@ -193,12 +215,12 @@ public static class GameScenes
 		store.themeUnlockingTextId = "unlockTheme";
 	}
 
-	static SkinStoreData Skin(string id, uint price)
+	static SkinStoreData Skin(string id, uint price, Color color)
 	{
 		SkinStoreData skin = new SkinStoreData();
 		skin.skinId = id;
 		skin.price = price;
-		skin.relatedColor = Color.white;
+		skin.relatedColor = color;
 		return skin;
 	}
 
@@ -207,7 +229,7 @@ public static class GameScenes
 		ThemeStoreData theme = new ThemeStoreData();
 		theme.themeId = id;
 		theme.spriteName = id;
-		theme.neededPieces = 10;
+		theme.neededPieces = ThemePieces;
 		theme.relatedColor = Color.white;
 		return theme;
 	}

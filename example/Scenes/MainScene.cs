@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,6 +20,33 @@ public static class MainScene
 		Match3Manager game = BoardScene.Build(null);
 		meta.gameManager = game;
 		AddMetaPools(game);
+		SkinBoard(game);
+	}
+
+	// The board's looks: a themed board background, and over each square's colour the block skin's sprite.
+	static void SkinBoard(Match3Manager game)
+	{
+		GameObject background = new GameObject("BoardBackground");
+		background.transform.SetParent(game.cellManager.transform, false);
+		Themed(background.AddComponent<SpriteRenderer>().gameObject, RESOURCE_RELATION.THEME, "board");
+		for (int i = 0; i < game.objectsPools.Length; i++)
+		{
+			if (game.objectsPools[i].poolId == "Square")
+			{
+				GameObject skin = new GameObject("Skin");
+				skin.transform.SetParent(game.objectsPools[i].prefab.transform, false);
+				Themed(skin.AddComponent<SpriteRenderer>().gameObject, RESOURCE_RELATION.SKIN, "block");
+			}
+		}
+	}
+
+	// A DynamicTextureController left on automatic: it adds the ImageDTC, SpriteDTC or TextDTC the object needs.
+	static DynamicTextureController Themed(GameObject target, RESOURCE_RELATION relation, string specialId)
+	{
+		DynamicTextureController controller = target.AddComponent<DynamicTextureController>();
+		controller.resourceRelation = relation;
+		controller.specialId = specialId;
+		return controller;
 	}
 
 	// BootstrapScene and ConfigurationScene: a UIManager showing the loading screen (MetaGameManager switches the
@@ -39,6 +68,7 @@ public static class MainScene
 		GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
 		canvas.AddComponent<Canvas>();
 		Transform root = canvas.transform;
+		Themed(Node("Background", root).AddComponent<Image>().gameObject, RESOURCE_RELATION.THEME, "background");
 		UIScreenManager loading = Screen<UIScreen>(LoadingId, root);
 		Label("Loading", loading.transform, "Loading...");
 		UIManager ui = canvas.AddComponent<UIManager>();
@@ -63,6 +93,10 @@ public static class MainScene
 		for (int i = 0; i < pools.Length; i++)
 		{
 			hasCurrency |= pools[i].poolId == "Currency";
+			if (pools[i].poolId == "Currency")
+			{
+				CoinSkin(pools[i].prefab.GetComponent<UICurrencyObject>().currentDTC);
+			}
 		}
 		int extra = hasCurrency ? 1 : 2;
 		ObjectPool[] all = new ObjectPool[pools.Length + extra];
@@ -206,16 +240,28 @@ public static class MainScene
 		UIScreenInGameStore store = (UIScreenInGameStore)screen._screen;
 		Transform t = screen.transform;
 		store.audioButtonController = AudioButton(t);
-		store.currencyLabel = Label("Coins", Button("OnIAPsButtonPressed", t, "+").transform, "");
+		Themed(Label("Title", t, "STORE").gameObject, RESOURCE_RELATION.THEME, "");
+		GameObject buyCoins = Button("OnIAPsButtonPressed", t, "+");
+		Themed(Node("CoinIcon", buyCoins.transform).AddComponent<Image>().gameObject, RESOURCE_RELATION.SKIN, "coin");
+		store.currencyLabel = Label("Coins", buyCoins.transform, "");
 		Button("OnHomeButtonPressed", t, "Home");
 		store.skinsStoreActiveButton = Icon("SkinsTab", t, "[Skins]");
 		store.skinsStoreUnactiveButton = Button("OnSkinsStoreButtonPressed", t, "Skins");
 		store.themesStoreActiveButton = Icon("ThemesTab", t, "[Themes]");
 		store.themesStoreUnactiveButton = Button("OnThemesStoreButtonPressed", t, "Themes");
+		store.themesStoreUnactiveButton.transform.position = new Vector3(800, 1750, 0);
+		// The tab pulses from the first tile that lands on it until the themes are opened.
 		store.themesUnactiveButton = store.themesStoreUnactiveButton.AddComponent<ElementScaleAC>();
+		store.themesUnactiveButton.targetScale = new Vector3(1.2f, 1.2f, 1f);
+		store.themesUnactiveButton.duration = 0.25f;
+		store.themesUnactiveButton.animationType = AnimatedElementController.ELEMENT_ANIMATION_TYPE.PING_PONG;
 		store.skinsMainHolder = Node("Skins", t);
 		store.skinsCanvasGroup = store.skinsMainHolder.AddComponent<CanvasGroup>();
 		store.skinsHolder = Node("SkinSlots", store.skinsMainHolder.transform).GetComponent<RectTransform>();
+		GridLayoutGroup grid = store.skinsHolder.gameObject.AddComponent<GridLayoutGroup>();
+		grid.cellSize = new Vector2(250, 250);
+		grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+		grid.constraintCount = 3;
 		store.themesMainHolder = Node("Themes", t);
 		store.themesCanvasGroup = store.themesMainHolder.AddComponent<CanvasGroup>();
 		store.themesScrollRect = store.themesMainHolder.AddComponent<ScrollRect>();
@@ -256,10 +302,14 @@ public static class MainScene
 		GameObject grid = Node("Pieces", slot.blockedHolder.transform);
 		grid.AddComponent<Image>();
 		slot.grid = grid.AddComponent<ElementImageColorChangeAC>();
-		slot.blocks = new ElementScaleAC[10];
+		slot.grid.duration = 0.3f;
+		slot.blocks = new ElementScaleAC[GameScenes.ThemePieces];
 		for (int i = 0; i < slot.blocks.Length; i++)
 		{
+			// A lock block opens by shrinking away.
 			slot.blocks[i] = Node("Piece" + i, grid.transform).AddComponent<ElementScaleAC>();
+			slot.blocks[i].targetScale = Vector3.zero;
+			slot.blocks[i].duration = 0.3f;
 		}
 		slot.unlockTextHolder = Node("Unlock", slot.blockedHolder.transform);
 		slot.unlockText = Label("PiecesLeft", slot.unlockTextHolder.transform, "");
@@ -275,6 +325,7 @@ public static class MainScene
 		prefab.AddComponent<RectTransform>();
 		MovingSkinSlot slot = prefab.AddComponent<MovingSkinSlot>();
 		slot.mover = prefab.AddComponent<ElementMoveAC>();
+		slot.mover.duration = 0.5f;
 		slot.targetImage = prefab.AddComponent<Image>();
 		return prefab;
 	}
@@ -286,8 +337,17 @@ public static class MainScene
 		prefab.AddComponent<Image>();
 		UICurrencyObject coin = prefab.AddComponent<UICurrencyObject>();
 		coin.currentDTC = prefab.AddComponent<DynamicTextureController>();
-		coin.currentDTC.resourceType = DYNAMIC_RESOURCE_TYPE.IMAGE;
+		CoinSkin(coin.currentDTC);
 		return prefab;
+	}
+
+	// A flying coin shows the equipped coin skin (its automatic controller adds the ImageDTC that UpdateSpawnedController
+	// refreshes).
+	static void CoinSkin(DynamicTextureController controller)
+	{
+		controller.resourceType = DYNAMIC_RESOURCE_TYPE.AUTOMATIC;
+		controller.resourceRelation = RESOURCE_RELATION.SKIN;
+		controller.specialId = "coin";
 	}
 
 	static UIScreenManager BuildIAPs(Transform root)
@@ -454,6 +514,86 @@ public static class MainScene
 		tutorial.checkBoxSelected = Icon("Checked", dontShow.transform, "[x]");
 		// BOARD PART: the tutorial board (UIMatch3Tutorial) goes under popUp.transform as tutorial.controller.
 		return popUp;
+	}
+
+	// The store's slots by their #N for `tap UISkinStoreSlot.OnSlotPressed #N` and `tap UIThemeStoreSlot.OnEquipPressed #N`,
+	// the tiles flying to the themes tab and the tab's pulse.
+	public static void ShowStore(TextWriter output)
+	{
+		List<UISkinStoreSlot> skins = Host.FindAllActive<UISkinStoreSlot>();
+		for (int i = 0; i < skins.Count; i++)
+		{
+			foreach (SkinStoreData data in StoreManager.GetStoreManager().allSkinDatas)
+			{
+				if (skins[i].IsSkinRelated(data.skinId))
+				{
+					output.WriteLine("skin #" + i + " " + data.skinId + ": " + (data.isEquipped ? "equipped" : data.isPurchased ? "owned" : "locked, " + data.price + " coins") + (data.isPurchased ? ", sprite from " + Sheet(skins[i].skinImage.sprite) : ""));
+				}
+			}
+		}
+		List<UIThemeStoreSlot> themes = Host.FindAllActive<UIThemeStoreSlot>();
+		for (int i = 0; i < themes.Count; i++)
+		{
+			ThemeStoreData data = themes[i].GetThemeData();
+			bool unlocking = data.themeId == StoreManager.GetStoreManager().GetCurrentUnlockingThemeId();
+			output.WriteLine("theme #" + i + " " + data.themeId + ": " + (data.isEquipped ? "equipped" : data.isPurchased ? "owned" : "locked") + ", pieces " + data.unlockedPieces + "/" + data.neededPieces + (unlocking ? ", being unlocked" : "") + (data.pendingPieces > 0 ? ", " + data.pendingPieces + " opening" : ""));
+		}
+		int flying = Host.FindAllActive<MovingSkinSlot>().Count;
+		if (flying > 0)
+		{
+			output.WriteLine(flying + " tile(s) flying to the themes tab");
+		}
+		foreach (UIScreenInGameStore store in Host.FindAllActive<UIScreenInGameStore>())
+		{
+			if (store.themesUnactiveButton.IsAnimating)
+			{
+				output.WriteLine("the themes tab pulses");
+			}
+		}
+	}
+
+	// Which sheet (theme or skin) each themed or skinned sprite comes from, and the themed texts' font, with counts.
+	public static void ShowLooks(TextWriter output)
+	{
+		SortedDictionary<string, int> looks = new SortedDictionary<string, int>();
+		foreach (SpriteDTC sprite in Host.FindAllActive<SpriteDTC>())
+		{
+			Count(looks, sprite.specialId + " " + Sheet(sprite.spriteRenderer.sprite));
+		}
+		foreach (ImageDTC image in Host.FindAllActive<ImageDTC>())
+		{
+			Count(looks, image.specialId + " " + Sheet(image.image.sprite));
+		}
+		foreach (TextDTC text in Host.FindAllActive<TextDTC>())
+		{
+			Count(looks, "font " + (text.text.font != null ? text.text.font.name : "none"));
+		}
+		if (looks.Count > 0)
+		{
+			string line = "looks:";
+			foreach (KeyValuePair<string, int> look in looks)
+			{
+				line += " " + look.Key + (look.Value > 1 ? " x" + look.Value : "") + ";";
+			}
+			output.WriteLine(line);
+		}
+	}
+
+	static void Count(SortedDictionary<string, int> counts, string key)
+	{
+		int count;
+		counts.TryGetValue(key, out count);
+		counts[key] = count + 1;
+	}
+
+	// The texture (the theme's or skin's sheet) a sprite was cut from.
+	static string Sheet(Sprite sprite)
+	{
+		if (sprite == null)
+		{
+			return "none";
+		}
+		return sprite.texture != null ? sprite.texture.name : "unloaded";
 	}
 
 	// The audio button: its icons say which of music and effects are on.
