@@ -78,6 +78,8 @@ public class UIThemeStoreSlot : CachedMonoBehaviour {
 		unlockText.text = Manager<GameTextManager>.GetInstance ().multipleReplace (GameTextManager.GetTextByID ("unlockTheme"), new string[] { "{{pieces}}" }, new string[] { currentActiveBlocksCount.ToString() });
 
 		if (relatedThemeData.pendingPieces > 0) {
+			// A refresh restarts a running animation: two would both count the pending pieces down.
+			StopCoroutine ("DoUnlockAnimation");
 			StartCoroutine ("DoUnlockAnimation");
 		}
 	}

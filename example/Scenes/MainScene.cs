@@ -545,7 +545,7 @@ public static class MainScene
 		}
 		foreach (UIScreenInGameStore store in Host.FindAllActive<UIScreenInGameStore>())
 		{
-			if (store.themesUnactiveButton.IsAnimating)
+			if (store.themesUnactiveButton.gameObject.activeInHierarchy && store.themesUnactiveButton.IsAnimating)
 			{
 				output.WriteLine("the themes tab pulses");
 			}
