@@ -85,20 +85,18 @@ public class StoreTests : GameTest
 	{
 		OpenStore();
 		Buy(1);
-		Buy(5);
-		string opening = ThemesTab(0.5f);
-		Assert.Contains("theme #1 night: locked, pieces 2/3, being unlocked, 2 opening", opening);
-		string opened = Run("wait 1", "show");
-		Assert.Contains("theme #1 night: locked, pieces 2/3, being unlocked", opened);
-		Assert.DoesNotContain("opening", opened);
-		Assert.Contains("PiecesLeft: 1 pieces left", opened);
+		Assert.Contains("looks: background day; coin ruby; font Regular;", Buy(5));
+		Assert.Contains("looks: background night; coin ruby; font Rounded;", Buy(3));
 
-		string unlocked = Run("tap UIScreenInGameStore.OnSkinsStoreButtonPressed", "tap UISkinStoreSlot.OnSlotPressed #3", "show");
-		Assert.Contains("looks: background night; coin ruby; font Rounded;", unlocked);
-		string themes = ThemesTab(2);
-		Assert.Contains("theme #0 day: owned, pieces 3/3", themes);
-		Assert.Contains("theme #1 night: equipped, pieces 3/3", themes);
-		Assert.Contains("theme #2 forest: locked, pieces 0/3, being unlocked", themes);
+		Assert.Contains("theme #1 night: equipped, pieces 3/3, 3 opening", ThemesTab(0.2f));
+		Assert.Contains("theme #1 night: equipped, pieces 3/3, 2 opening", Run("wait 0.8", "show"));
+		string opened = Run("wait 2", "show");
+		Assert.DoesNotContain("opening", opened);
+		Assert.Contains("theme #0 day: owned, pieces 3/3", opened);
+		Assert.Contains("theme #1 night: equipped, pieces 3/3", opened);
+		Assert.Contains("theme #2 forest: locked, pieces 0/3, being unlocked", opened);
+		Assert.Contains("PiecesLeft: 3 pieces left", opened);
+		Assert.DoesNotContain("PiecesLeft: 0", opened);
 	}
 
 	[Fact]
