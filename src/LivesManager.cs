@@ -395,6 +395,8 @@ public class LivesManager : Manager<LivesManager>
 		}
 		else if(!fromGame)
 		{
+			currentDays = 0;
+			currentHours = 0;
 			currentMinutes = (int)timeForLifeInSeconds / 60;
 			currentSeconds = 0;
 			updateDateOnData(amount);

@@ -16,6 +16,7 @@ public static class GameScenes
 	public const string Configuration = "ConfigurationScene";
 	public const string Main = "MainScene";
 	public const string Example = "GameManagerExample";
+	public const string GamersMutual = "GamersMutual";
 
 	// The loopback listener the connection test reaches (the "internet"); `net off` closes it.
 	static TcpListener connectionTester;
@@ -27,6 +28,7 @@ public static class GameScenes
 		EngineHost.RegisterScene(Configuration, BuildConfiguration);
 		EngineHost.RegisterScene(Main, MainScene.Build);
 		EngineHost.RegisterScene(Example, BuildGameManagerExample);
+		EngineHost.RegisterScene(GamersMutual, BuildGamersMutual);
 		SetInternet(true);
 		Host.Commands["net"] = delegate (string[] words, TextWriter output)
 		{
@@ -35,6 +37,7 @@ public static class GameScenes
 		};
 		Host.ShowParts.Add(ShowSounds);
 		Host.ShowParts.Add(ShowExampleGame);
+		Host.ShowParts.Add(ShowAds);
 	}
 
 	// The jingle: the splash waits for it, then the loading screen shows until the main scene is up.
@@ -59,6 +62,15 @@ public static class GameScenes
 		GameManagerExample game = MainScene.BuildExampleGame();
 		meta.gameManager = game;
 		MainScene.AddMetaPools(game);
+	}
+
+	// MainScene as built for Gamers Mutual (isGamersMutualTestEnabled): the code pop-up "GM_IAPs" replaces the store.
+	static void BuildGamersMutual()
+	{
+		MainScene.Build();
+		MetaGameManager meta = UnityEngine.Object.FindObjectOfType<MetaGameManager>();
+		meta.mainSceneId = GamersMutual;
+		meta.isGamersMutualTestEnabled = true;
 	}
 
 	// The persistent managers, in the order their callers need: what the main menu touches starts with the intro
@@ -89,13 +101,16 @@ public static class GameScenes
 		BuildIAP(iap);
 		AnalyticsManager analytics = Add<AnalyticsManager>(holder);
 		FacebookManager facebook = Add<FacebookManager>(holder);
+		GUIDDataManager guids = Add<GUIDDataManager>(holder);
+		// Resources/GUID/guids.txt (empty: codes stand for a purchase, none is given here).
+		guids.GUIDFileName = "guids";
 
 		MetaGameManager meta = Add<MetaGameManager>(holder);
 		meta.isGameplayStartControlledByMetaGameManager = gameplayStartByMenu;
 		// The intro screen comes first and ends in the main menu (UIScreenIntro.screenToChangeTo).
 		meta.mainMenuScreenId = MainScene.IntroId;
 		meta.introManagers = new Manager[] { session, preferences, audio, texts, data, textures, store, lives, gift, missions, ads };
-		meta.secundaryManagers = new Manager[] { iap, analytics, facebook };
+		meta.secundaryManagers = new Manager[] { iap, analytics, facebook, guids };
 
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		return meta;
@@ -242,8 +257,8 @@ public static class GameScenes
 	public static void BuildLives(LivesManager lives)
 	{
 		lives.lifesDateID = "lastLife";
-		lives.maximumLives = 5;
-		lives.timeForLifeInSeconds = 300;
+		lives.maximumLives = 3;
+		lives.timeForLifeInSeconds = 60;
 		lives.showTimer = true;
 	}
 
@@ -340,6 +355,15 @@ public static class GameScenes
 					output.WriteLine("  " + text.name + ": " + text.text);
 				}
 			}
+		}
+	}
+
+	// The ads on screen: the banner, a full-screen ad playing.
+	static void ShowAds(TextWriter output)
+	{
+		if (AdNetwork.BannerShown || AdNetwork.IsShowingAd)
+		{
+			output.WriteLine("ads:" + (AdNetwork.BannerShown ? " banner" : "") + (AdNetwork.IsShowingAd ? " full-screen ad playing" : ""));
 		}
 	}
 

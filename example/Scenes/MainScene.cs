@@ -325,7 +325,9 @@ public static class MainScene
 		Transform redeemer = gm.redeemerSubPopUp.transform;
 		gm.redeemText = Label("RedeemText", redeemer, "");
 		gm.codeInput = Node("CodeInput", redeemer).AddComponent<InputField>();
-		gm.currentCode = Label("Code", redeemer, "");
+		gm.currentCode = Label("Code", gm.codeInput.transform, "");
+		gm.codeInput.textComponent = gm.currentCode;
+		gm.codeInput.onValueChanged.AddListener(delegate { gm.OnCodeChanged(); });
 		gm.redeemCodeButton = Button("OnRedeemCode", redeemer, "Redeem");
 		Button("OnCloseRedeemerPressed", redeemer, "Back");
 		return popUp;

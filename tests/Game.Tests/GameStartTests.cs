@@ -43,7 +43,7 @@ public class GameStartTests : GameTest
 	{
 		string menu = StartAtMenu();
 		Assert.Contains("Coins: x2000", menu);
-		Assert.Contains("Lives: x5", menu);
+		Assert.Contains("Lives: x3", menu);
 		Assert.Contains("GiftTimer: Ready!", menu);
 		Assert.Contains("MissionAdvance: 0/", menu);
 
