@@ -126,6 +126,11 @@ public class Host
 			return;
 		}
 		MonoBehaviour target = found[index];
+		if (IsButtonHidden(target, methodName))
+		{
+			output.WriteLine("the " + methodName + " button is not shown");
+			return;
+		}
 		foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
 		{
 			ParameterInfo[] parameters = method.GetParameters();
@@ -144,6 +149,24 @@ public class Host
 			return;
 		}
 		output.WriteLine("no method " + methodName + " with " + args.Count + " arguments on " + className);
+	}
+
+	// A button the screen hides can't be pressed: the screen holds its caption [METHOD], but none is shown.
+	private static bool IsButtonHidden(MonoBehaviour target, string methodName)
+	{
+		bool hidden = false;
+		foreach (Text caption in target.GetComponentsInChildren<Text>(true))
+		{
+			if (caption.name == "[" + methodName + "]")
+			{
+				if (caption.gameObject.activeInHierarchy)
+				{
+					return false;
+				}
+				hidden = true;
+			}
+		}
+		return hidden;
 	}
 
 	// A scene with EventSystems but none active and enabled takes no UI input.

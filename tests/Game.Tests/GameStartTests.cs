@@ -52,8 +52,9 @@ public class GameStartTests : GameTest
 			"tap UIScreenMainMenu.OnLifeButtonPressed", "show"));
 		Assert.Contains("pop-up IAPs", Run("tap UIPopScreenIAPs.OnCloseButtonPressed", "tap UIScreenMainMenu.OnIAPStoreButtonPressed", "show"));
 		Assert.Contains("pop-up Quests", Run("tap UIPopScreenIAPs.OnCloseButtonPressed", "tap UIScreenMainMenu.OnMissionsButtonPressed", "show"));
-		Assert.Contains("pop-up Tutorial", Run("tap UIPopScreenQuest.OnCloseButtonPressed", "tap UIScreenMainMenu.OnTutorialButtonPressed", "show"));
-		Assert.Contains("pop-up Leaderboard", Run("tap UIPopScreenTutorial.OnCloseButtonPressed", "tap UIScreenMainMenu.OnLeaderboardButtonPressed", "show"));
+		// The tutorial shortcut shows only once the player has turned the tutorial off.
+		Assert.Contains("not shown", Run("tap UIPopScreenQuest.OnCloseButtonPressed", "tap UIScreenMainMenu.OnTutorialButtonPressed"));
+		Assert.Contains("pop-up Leaderboard", Run("tap UIScreenMainMenu.OnLeaderboardButtonPressed", "show"));
 		string store = Run("tap UIPopScreenLeaderboard.OnCloseButtonPressed", "tap UIScreenMainMenu.OnInGameStoreButtonPressed", "show");
 		Assert.Contains("screen InGameStore", store);
 		Assert.DoesNotContain("pop-up", store);

@@ -157,20 +157,19 @@ public class LivesAndPurchasesTests : GameTest
 		Assert.Contains("CoinsPrice: 0.99 €", store);
 
 		// The billing answers unpaid: nothing is delivered and the store stays as it was.
-		string unpaid = Run("tap UIPopScreenIAPs.OnBuyNoAdsButtonPressed", "tap UIPopScreenIAPs.OnBuyCurrencyButtonPressed",
-			"tap UIPopScreenIAPs.OnRestoreButtonPressed", "show");
+		string unpaid = Run("tap UIPopScreenIAPs.OnBuyNoAdsButtonPressed", "tap UIPopScreenIAPs.OnBuyCurrencyButtonPressed", "show");
 		Assert.Contains("NoAdsPrice: 1.99 €", unpaid);
 		Assert.Contains("Coins: x2000", unpaid);
 		Assert.True(AdNetwork.BannerShown);
 
 		StoreBilling.PayingForTests = true;
 		Assert.Contains("Coins: x3000", Run("tap UIPopScreenIAPs.OnBuyCurrencyButtonPressed", "show"));
-		string noAds = Run("tap UIPopScreenIAPs.OnBuyNoAdsButtonPressed", "tap UIPopScreenIAPs.OnBuyNoAdsButtonPressed",
-			"tap UIPopScreenIAPs.OnRestoreButtonPressed", "show");
+		string noAds = Run("tap UIPopScreenIAPs.OnBuyNoAdsButtonPressed", "show");
 		Assert.DoesNotContain("NoAdsPrice", noAds);
 		Assert.Contains("CoinsPrice: 0.99 €", noAds);
 		Assert.Contains("Coins: x3000", noAds);
-		// One coins pack and one no-ads: buying no-ads again and restoring deliver nothing more.
+		Assert.Contains("not shown", Run("tap UIPopScreenIAPs.OnBuyNoAdsButtonPressed"));
+		// One coins pack and one no-ads; no-ads can't be bought twice (its button is gone).
 		Assert.Equal(2, AnalyticsBackend.Events.FindAll(e => e.name == "IAP").Count);
 
 		// No banner shows after no-ads, nor an interstitial on game over.
@@ -191,6 +190,8 @@ public class LivesAndPurchasesTests : GameTest
 			"type ABC", "wait 0.2", "show");
 		Assert.Contains("RedeemText: Save money to get infinite lives for two days.", infinite);
 		Assert.DoesNotContain("[OnRedeemCode]", infinite);
+		Assert.Contains("not shown", Run("tap UIPopScreenGMIAPs.OnRedeemCode"));
+		Assert.Equal(3, Lives());
 	}
 
 	[Fact]
