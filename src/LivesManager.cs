@@ -368,8 +368,8 @@ public class LivesManager : Manager<LivesManager>
 	}
 	
 	/// <summary>
-	/// When lives are still short of maximum and fromGame is false, the countdown restarts at whole
-	/// minutes and the stored date moves on by the amount given.
+	/// When lives are still short of maximum and fromGame is false, the countdown restarts (days and
+	/// hours at zero, whole minutes) and the stored date moves on by the amount given.
 	/// </summary>
 	protected void gotALife(int amount = 1,bool fromGame = false)
 	{
