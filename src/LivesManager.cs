@@ -368,8 +368,8 @@ public class LivesManager : Manager<LivesManager>
 	}
 	
 	/// <summary>
-	/// When lives are still short of maximum and fromGame is false, the countdown restarts at whole
-	/// minutes and the stored date moves on by the amount given.
+	/// When lives are still short of maximum and fromGame is false, the countdown restarts (days and
+	/// hours at zero, whole minutes) and the stored date moves on by the amount given.
 	/// </summary>
 	protected void gotALife(int amount = 1,bool fromGame = false)
 	{
@@ -395,6 +395,8 @@ public class LivesManager : Manager<LivesManager>
 		}
 		else if(!fromGame)
 		{
+			currentDays = 0;
+			currentHours = 0;
 			currentMinutes = (int)timeForLifeInSeconds / 60;
 			currentSeconds = 0;
 			updateDateOnData(amount);
