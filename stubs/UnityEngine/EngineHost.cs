@@ -18,6 +18,8 @@
 //   them inside EngineHost.Build, or parent the new child under the prefab before adding components.
 // - EngineHost.Reset also calls every `static void ResetState()` (any visibility, no parameters) declared by a class
 //   in a UnityEngine* namespace of this assembly: stand-ins with static state (Screen, Network, GUI ...) reset there.
+// - DeviceNow (what UnbiasedTime reads) starts at the real clock plus the lead over it saved at the last
+//   SetApplicationPause(true) in persistentDataPath, and advances with the frames run.
 // - Debug output goes to Console.Error (stdout stays for the host's own output) and to Application.logMessageReceived.
 using System;
 using System.Collections.Generic;
@@ -85,6 +87,10 @@ namespace UnityEngine
 
 		public static void SetApplicationPause(bool paused)
 		{
+			if (paused)
+			{
+				Engine.SaveDeviceClock();
+			}
 			Engine.SendToLive("OnApplicationPause", paused, true);
 		}
 
