@@ -12,6 +12,8 @@ using UnityEngine.UI;
 //   and gives the Match3Manager to set as MetaGameManager.gameManager.
 // - The rotate-all buttons are `tap Match3Manager.rotateAllPiecesLeft true|false`.
 // - Match3Manager.spawnedCurrencyHolder is a RectTransform made here; point it at the coin label if the screen has one.
+// - BuildTutorial(popUp): the tutorial pop-up's board (UIMatch3Tutorial, set as popUp.controller).
+// - BuildRotateButtons(screen): the game-play screen's rotate-all buttons in their RotationControl group.
 // - For the tutorial's phase-2 drag: `pointer X Y` moves the mouse (screen pixels), then `tap UIMatch3Tutorial.OnDrag`
 //   and `tap UIMatch3Tutorial.OnDragEnded` as its EventTrigger would.
 public static class BoardScene
@@ -200,6 +202,69 @@ public static class BoardScene
 			new ObjectPool("Currency", CurrencyPrefab(), 5)
 		};
 		return game;
+	}
+
+	// For MainScene's tutorial pop-up: the tutorial board (UIMatch3Tutorial) under the pop-up, as its controller.
+	// Phase 1: `tap UIMatch3Tutorial.RoateTutorialPiece` turns the piece (twice to reach phase 2). Phase 2:
+	// `tap UIMatch3Tutorial.RoateTutorialPiecePhase2` turns the piece; the drop target is the board's middle, the
+	// middle of the screen: `pointer 540 960`, `tap UIMatch3Tutorial.OnDrag`, `tap UIMatch3Tutorial.OnDragEnded`
+	// places it when turned once.
+	public static UIMatch3Tutorial BuildTutorial(UIPopScreenTutorial popUp)
+	{
+		GameObject board = new GameObject("TutorialBoard", typeof(RectTransform));
+		board.transform.SetParent(popUp.transform, false);
+		UIMatch3Tutorial tutorial = board.AddComponent<UIMatch3Tutorial>();
+		tutorial.tutorialPopUp = popUp;
+		popUp.controller = tutorial;
+		tutorial.rotationTimesForPhase2 = 2;
+		tutorial.timeForAnimation = 1;
+		tutorial.timeToClose = 0.5f;
+
+		GameObject cameraObject = Child("TutorialCamera", board.transform);
+		cameraObject.transform.position = new Vector3(0, 0, -10);
+		tutorial.tutorialCamera = cameraObject.AddComponent<Camera>();
+		tutorial.tutorialCamera.orthographicSize = 5;
+		tutorial.changePhaseFade = Child("Fade", board.transform).AddComponent<ElementScaleAC>();
+		tutorial.changePhaseFade.duration = 0.3f;
+
+		tutorial.instructionsPhase1 = MainScene.Label("Instructions", board.transform, "");
+		tutorial.instructionsPhase2 = MainScene.Label("Instructions", board.transform, "");
+		tutorial.phase1ScalableContaier = Child("Phase1", board.transform).AddComponent<ElementScaleAC>();
+		tutorial.phase1ScalableContaier.targetScale = new Vector3(1.1f, 1.1f, 1);
+		tutorial.phase1ScalableContaier.animationType = AnimatedElementController.ELEMENT_ANIMATION_TYPE.PING_PONG;
+		string[] turns = { "XX/X.", "XX/.X", ".X/XX", "X./XX" };
+		tutorial.rotationsPhase1 = new GameObject[turns.Length];
+		for (int i = 0; i < turns.Length; i++)
+		{
+			tutorial.rotationsPhase1[i] = MainScene.Label("Piece", tutorial.phase1ScalableContaier.transform, turns[i]).gameObject;
+		}
+
+		tutorial.phase2 = Child("Phase2", board.transform);
+		MainScene.Label("Board", tutorial.phase2.transform, "R./RG");
+		tutorial.piecesOnGrid = new GameObject[] { MainScene.Label("Placed", tutorial.phase2.transform, "RR/RG").gameObject };
+		tutorial.phase2Piece = new GameObject("Piece", typeof(RectTransform));
+		tutorial.phase2Piece.transform.SetParent(tutorial.phase2.transform, false);
+		tutorial.phase2Piece.transform.position = new Vector3(0, -3, 0);
+		string[] phase2Turns = { "R/R", "RR" };
+		tutorial.rotationsPhase2 = new RectTransform[phase2Turns.Length];
+		for (int i = 0; i < phase2Turns.Length; i++)
+		{
+			Text turn = MainScene.Label("Piece", tutorial.phase2Piece.transform, phase2Turns[i]);
+			turn.rectTransform.sizeDelta = new Vector2(2, 2);
+			tutorial.rotationsPhase2[i] = turn.rectTransform;
+		}
+		return tutorial;
+	}
+
+	// For MainScene's game-play screen: the rotate-all buttons (`tap Match3Manager.rotateAllPiecesLeft true|false`) in
+	// their RotationControl group.
+	public static RotationControl BuildRotateButtons(Transform screen)
+	{
+		GameObject group = new GameObject("RotationControl", typeof(RectTransform));
+		group.transform.SetParent(screen, false);
+		MainScene.Label("[rotateAllPiecesLeft true]", group.transform, "Turn left");
+		MainScene.Label("[rotateAllPiecesLeft false]", group.transform, "Turn right");
+		return group.AddComponent<RotationControl>();
 	}
 
 	// The board's typed commands (touch, drag, pointer) and its part of `show`.

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Part 6: a game on the board, played with touch and drag and read with show.
+// Part 6: a game on the board, played from the main menu with touch and drag and read with show.
 public class GameplayTests : GameTest
 {
 	const Piece.EColor R = Piece.EColor.RED, P = Piece.EColor.PINK, G = Piece.EColor.GREEN, B = Piece.EColor.BLUE,
@@ -12,13 +12,17 @@ public class GameplayTests : GameTest
 
 	Match3Manager game;
 
-	// A new game with the dealing seeded; the board empty, three 2-square pieces waiting.
-	void Play(int seed = 1)
+	// The main menu's Play with the dealing seeded: an empty board, three 2-square pieces waiting.
+	string Play(bool closeTutorial = true)
 	{
-		Start("BoardTest");
-		UnityEngine.Random.InitState(seed);
-		Run("start");
+		Start("MainScene");
+		Run("wait 1", "key Space", "wait 2");
+		UnityEngine.Random.InitState(1);
+		string shown = Run("tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");
+		if (closeTutorial)
+			Run("tap UIPopScreenTutorial.OnDontShowAgainCheckBoxPressed", "tap UIPopScreenTutorial.OnCloseButtonPressed");
 		game = Object.FindObjectOfType<Match3Manager>();
+		return shown;
 	}
 
 	// A square of the colour on cell (column,row), as a placed piece leaves it.
@@ -31,40 +35,72 @@ public class GameplayTests : GameTest
 			color == Bomb ? Piece.EType.BOMB : Piece.EType.PIECE, color, true);
 	}
 
-	// Gives the waiting piece in the slot these colours.
-	void Paint(int slot, params Piece.EColor[] colors)
+	// Gives the waiting piece in the slot these colours and, with touches, this turn.
+	void Paint(int slot, Piece.EColor first, Piece.EColor second, int turn = 0)
 	{
-		game.pieceManager.getShowedPieceByIndex(slot).colors = colors;
+		Piece piece = game.pieceManager.getShowedPieceByIndex(slot);
+		piece.colors = new Piece.EColor[] { first, second };
+		for (int i = 0; i < 4 && piece.CurrentRotation != turn; i++)
+			Run("touch " + slot);
 	}
 
 	// The board rows of `show`, joined by '/'.
 	string Board()
 	{
 		string[] lines = Run("show").Split('\n');
+		int at = Array.FindIndex(lines, l => l.StartsWith("   01234567"));
 		List<string> rows = new List<string>();
-		for (int i = 0; i < lines.Length; i++)
-		{
-			if (lines[i].StartsWith("   01234567"))
-			{
-				for (int r = 1; r <= 8; r++)
-					rows.Add(lines[i + r].Trim().Substring(2));
-			}
-		}
+		for (int r = 1; r <= 8; r++)
+			rows.Add(lines[at + r].Trim().Substring(2));
 		return string.Join("/", rows);
 	}
 
+	const string Empty = "......../......../......../......../......../......../......../........";
+
 	[Fact]
-	public void ADropOnTakenCellsOrOffTheBoardIsRefused()
+	public void PlayTakesALifeAndDealsThreePiecesOnAnEmptyBoard()
+	{
+		string shown = Play();
+		Assert.Contains("screen GamePlay", shown);
+		Assert.Contains("slot 0: 2A1", shown);
+		Assert.Contains("slot 2: 2A1", shown);
+		Assert.Equal(4, DataManager.GetDataManager().GetCurrentLives());
+		Assert.Equal(Empty, Board());
+		Assert.Contains("Score: 0", Run("show"));
+	}
+
+	[Fact]
+	public void TouchTurnsAPieceAndTheButtonsTurnThemAll()
+	{
+		Play();
+		int[] turns = new int[3];
+		for (int i = 0; i < 3; i++)
+			turns[i] = game.pieceManager.getShowedPieceByIndex(i).CurrentRotation;
+		Run("touch 1");
+		Assert.Equal(1 - turns[1], game.pieceManager.getShowedPieceByIndex(1).CurrentRotation);
+		Assert.Equal(turns[0], game.pieceManager.getShowedPieceByIndex(0).CurrentRotation);
+		Run("tap Match3Manager.rotateAllPiecesLeft true");
+		Assert.Equal(1 - turns[0], game.pieceManager.getShowedPieceByIndex(0).CurrentRotation);
+		Assert.Equal(turns[1], game.pieceManager.getShowedPieceByIndex(1).CurrentRotation);
+		Assert.Equal(1 - turns[2], game.pieceManager.getShowedPieceByIndex(2).CurrentRotation);
+	}
+
+	[Fact]
+	public void APieceSnapsOntoFreeCellsAndFliesBackFromTakenCellsOrOffTheBoard()
 	{
 		Play();
 		Put(1, 1, B);
-		Put(1, 0, B);
-		Put(0, 1, B);
-		Run("drag 0 0 0", "drag 1 -2 3");
-		Assert.Equal(".B....../BB....../......../......../......../......../......../........", Board());
-		Assert.Contains("score 0 ", Run("show"));
-		Assert.Equal(game.piecesInitialPosition[0].position.x, game.pieceManager.getShowedPieceByIndex(0).transform.position.x, 3);
-		Assert.Equal(game.piecesInitialPosition[1].position.x, game.pieceManager.getShowedPieceByIndex(1).transform.position.x, 3);
+		Paint(0, R, P);
+		Paint(1, G, R, 1);
+		Run("drag 0 0 1", "drag 1 -2 3");
+		Assert.Equal("......../.B....../......../......../......../......../......../........", Board());
+		Assert.Contains("Score: 0", Run("show"));
+		Vector3 slot = game.piecesInitialPosition[0].position;
+		Assert.True(new Vector3(slot.x, slot.y, 1) == game.pieceManager.getShowedPieceByIndex(0).transform.position);
+
+		Run("drag 0 0 0", "drag 1 7 6");
+		Assert.Equal("RP....../.B....../......../......../......../......../.......G/.......R", Board());
+		Assert.Contains("Score: 4", Run("show"));
 	}
 
 	[Fact]
@@ -75,58 +111,101 @@ public class GameplayTests : GameTest
 		Paint(0, R, R);
 		Paint(1, G, G);
 		Run("drag 0 1 0");
-		Assert.Equal("......../......../......../......../......../......../......../........", Board());
-		Assert.Contains("score 12 ", Run("show"));
-
+		Assert.Equal(Empty, Board());
+		Assert.Contains("Score: 12", Run("show"));
 		Run("drag 1 5 5");
-		Assert.Equal(2, Board().Split('G').Length - 1);
-		Assert.Contains("score 14 ", Run("show"));
+		Assert.Equal("......../......../......../......../......../.....GG./......../........", Board());
 	}
 
 	[Fact]
-	public void ABombGoesOffOnItsCountdownsLastPlacement()
+	public void CoinGroupsCreditCoinsMatchesAdvanceMissionsAndANewSetIsDealt()
+	{
+		Play();
+		Put(0, 0, Coin);
+		Paint(0, Coin, Coin);
+		Paint(1, G, R);
+		Paint(2, R, G);
+		Run("drag 0 1 0", "drag 1 0 4", "drag 2 0 6", "wait 3");
+		string shown = Run("show");
+		Assert.Contains("Coins: x2003", shown);
+		Assert.Contains("MissionAdvance: 1/", shown);
+		Assert.Contains("slot 0: ", shown);
+		Assert.DoesNotContain("slot 0: -", shown);
+		Assert.Contains("dif: 1  pieces: 3/6", shown);
+	}
+
+	[Fact]
+	public void ArmedBombsCountDownEachPlacementThenBlowUpTheirNeighboursAndSetOffBombsNearby()
 	{
 		Play();
 		Put(0, 0, Bomb);
-		Put(2, 1, B);
+		Put(1, 1, B);
+		Put(3, 1, Bomb);
+		Put(4, 2, G);
 		Paint(0, Bomb, Bomb);
 		Paint(1, R, P);
 		Paint(2, P, R);
 		Run("drag 0 1 0");
-		Assert.Equal('2', Board()[0]);
-		Run("drag 1 5 6");
-		Assert.Equal('1', Board()[0]);
-		Run("drag 2 5 4");
-		string board = Board();
-		Assert.Equal("......../......../", board.Substring(0, 18));
-		Assert.Contains("score " + (2 + 2 + 2 + 10 + 5) + " ", Run("show"));
+		Assert.StartsWith("222...../.B.X..../....G...", Board());
+		Run("drag 1 0 6");
+		Assert.StartsWith("111.....", Board());
+		Run("drag 2 0 7", "wait 2");
+		Assert.StartsWith("......../......../......../", Board());
+		Assert.Contains("Score: " + (2 + 2 + 2 + 10 + 5 + 5), Run("show"));
 	}
 
 	[Fact]
-	public void TheGameEndsOnlyWhenNoPieceFitsAnywhere()
+	public void TheGameEndsWhenNoPieceFitsAnywhereAndKeepsTheBestScore()
 	{
 		Play();
-		bool over = false;
-		game.OnGameOver += delegate { over = true; };
 		for (int row = 0; row < 8; row++)
 		{
 			for (int column = 0; column < 8; column++)
 			{
-				bool free = (column < 2 && row < 2) || (row == 7 && (column == 5 || column == 7));
-				if (!free)
+				if (!(column < 2 && row < 2) && !(row == 7 && (column == 5 || column == 7)))
 					Put(column, row, (column + row) % 2 == 0 ? B : V);
 			}
 		}
 		Paint(0, R, P);
-		Paint(1, G, R);
-		Run("drag 0 0 0", "wait 2");
-		Assert.False(over);
+		Paint(1, G, R, 0);
+		Run("drag 0 0 0", "wait 3");
+		Assert.Contains("screen GamePlay", Run("show"));
+		string over = Run("drag 1 0 1", "wait 3", "show");
+		Assert.Contains("screen GameOver", over);
+		Assert.Contains("Score: 4", over);
+		Assert.Contains("Best: 4", over);
+		Assert.Contains("New record!", over);
 
-		bool pairIsRow = game.cellManager.getCellAt(1, 0).contentType != Piece.EType.NONE;
-		if (game.pieceManager.getShowedPieceByIndex(1).CurrentRotation != (pairIsRow ? 0 : 1))
-			Run("touch 1");
-		Run(pairIsRow ? "drag 1 0 1" : "drag 1 1 0", "wait 2");
-		Assert.Equal("slot 2: 2A1", Array.Find(Run("show").Split('\n'), l => l.StartsWith("slot 2")).Substring(0, 11));
-		Assert.True(over);
+		Run("tap UIScreenGameOver.OnRetryButtonPressed", "wait 3", "tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1");
+		for (int row = 0; row < 8; row++)
+			for (int column = row == 0 ? 2 : 0; column < 8; column++)
+				Put(column, row, (column + row) % 2 == 0 ? B : V);
+		Paint(0, R, P);
+		over = Run("drag 0 0 0", "wait 3", "show");
+		Assert.Contains("Score: 2", over);
+		Assert.Contains("Best: 4", over);
+		Assert.DoesNotContain("New record!", over);
+	}
+
+	[Fact]
+	public void PauseStopsInputResumeGoesOnRestartStartsAgainForALifeAndHomeGoesToTheMenu()
+	{
+		Play();
+		Paint(0, R, P);
+		Paint(1, G, R);
+		Assert.Contains("pop-up Pause", Run("tap UIScreenGamePlay.OnHomeButtonPressed", "show"));
+		Run("drag 0 0 0");
+		Assert.Equal(Empty, Board());
+		Run("tap UIPopScreenPause.OnPlayButtonPressed", "drag 0 0 0");
+		Assert.StartsWith("RP......", Board());
+
+		Run("tap UIScreenGamePlay.OnHomeButtonPressed", "tap UIPopScreenPause.OnRestartButtonPressed", "wait 1");
+		Assert.Equal(Empty, Board());
+		Assert.Contains("slot 0: 2A1", Run("show"));
+		Assert.Equal(3, DataManager.GetDataManager().GetCurrentLives());
+
+		string menu = Run("tap UIScreenGamePlay.OnHomeButtonPressed", "tap UIPopScreenPause.OnHomeButtonPressed", "wait 3", "show");
+		Assert.Contains("screen MainMenu", menu);
+		Assert.DoesNotContain("board:", menu);
 	}
 }
