@@ -208,4 +208,35 @@ public class GameplayTests : GameTest
 		Assert.Contains("screen MainMenu", menu);
 		Assert.DoesNotContain("board:", menu);
 	}
+
+	[Fact]
+	public void TheTutorialTurnsThenDragsItsPieceUntilSwitchedOffAndTheMenuOpensItAgain()
+	{
+		Start("MainScene");
+		// TEMP until MainScene calls BoardScene.BuildTutorial for its tutorial pop-up.
+		UIScreenManager tutorial = Array.Find(PopUpsManager.GetInstance()._popUps, p => p._uniqueScreenId == "Tutorial");
+		if (tutorial.GetComponent<UIPopScreenTutorial>().controller == null)
+			EngineHost.Build(() => BoardScene.BuildTutorial(tutorial.GetComponent<UIPopScreenTutorial>()));
+		Run("wait 1", "key Space", "wait 2");
+		string shown = Run("tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");
+		Assert.Contains("pop-up Tutorial", shown);
+		Assert.Contains("Instructions: Tap the piece to turn it", shown);
+		shown = Run("tap UIMatch3Tutorial.RoateTutorialPiece", "tap UIMatch3Tutorial.RoateTutorialPiece", "wait 1", "show");
+		Assert.Contains("Instructions: Drag the piece", shown);
+		Assert.Contains("Piece: R/R", shown);
+		Run("tap UIMatch3Tutorial.RoateTutorialPiecePhase2", "pointer 540 960", "tap UIMatch3Tutorial.OnDrag", "tap UIMatch3Tutorial.OnDragEnded");
+		Assert.Contains("Placed: RR/RG", Run("show"));
+		shown = Run("wait 2", "show");
+		Assert.DoesNotContain("pop-up Tutorial", shown);
+		Assert.Contains("Score: 0", shown);
+
+		shown = Run("tap UIScreenGamePlay.OnHomeButtonPressed", "tap UIPopScreenPause.OnHomeButtonPressed", "wait 3",
+			"tap UIScreenMainMenu.OnTutorialButtonPressed", "show");
+		Assert.Contains("pop-up Tutorial", shown);
+		Assert.Contains("Checked: [x]", shown);
+		shown = Run("tap UIMatch3Tutorial.RoateTutorialPiece", "tap UIMatch3Tutorial.RoateTutorialPiece", "wait 1", "show");
+		Assert.Contains("Piece: R/R", shown);
+		Assert.DoesNotContain("Placed:", shown);
+		Assert.DoesNotContain("Checked: [x]", Run("tap UIPopScreenTutorial.OnDontShowAgainCheckBoxPressed", "show"));
+	}
 }
