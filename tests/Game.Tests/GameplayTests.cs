@@ -38,9 +38,13 @@ public class GameplayTests : GameTest
 	// Gives the waiting piece in the slot these colours and, with touches, this turn.
 	void Paint(int slot, Piece.EColor first, Piece.EColor second, int turn = 0)
 	{
-		Piece piece = game.pieceManager.getShowedPieceByIndex(slot);
-		piece.colors = new Piece.EColor[] { first, second };
-		for (int i = 0; i < 4 && piece.CurrentRotation != turn; i++)
+		game.pieceManager.getShowedPieceByIndex(slot).colors = new Piece.EColor[] { first, second };
+		Turn(slot, turn);
+	}
+
+	void Turn(int slot, int turn)
+	{
+		for (int i = 0; i < 4 && game.pieceManager.getShowedPieceByIndex(slot).CurrentRotation != turn; i++)
 			Run("touch " + slot);
 	}
 
@@ -131,7 +135,28 @@ public class GameplayTests : GameTest
 		Assert.Contains("MissionAdvance: 1/", shown);
 		Assert.Contains("slot 0: ", shown);
 		Assert.DoesNotContain("slot 0: -", shown);
-		Assert.Contains("dif: 1  pieces: 3/6", shown);
+	}
+
+	[Fact]
+	public void DifficultyRisesWhenThePoolRunsLowWithMoreColoursAndBiggerPieces()
+	{
+		Play();
+		Assert.Contains("dif: 0  pieces: 0/3", Run("show"));
+		for (int set = 0; set < 2; set++)
+		{
+			for (int slot = 0; slot < 3; slot++)
+			{
+				Turn(slot, 0);
+				Run("drag " + slot + " " + (slot == 1 ? 4 : 0) + " " + (set * 4 + (slot == 2 ? 2 : 0)));
+			}
+			string shown = Run("show");
+			Assert.Contains(set == 0 ? "dif: 1  pieces: 3/6" : "dif: 1  pieces: 0/6", shown);
+			if (set == 0)
+			{
+				Assert.Matches(@"slot \d: 3[AB]1", shown);
+				Assert.Equal(4, game.pieceManager.getShowedPieceByIndex(0).maxColorAvailable);
+			}
+		}
 	}
 
 	[Fact]
