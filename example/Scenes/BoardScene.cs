@@ -56,7 +56,8 @@ public static class BoardScene
 	static readonly string[] Sounds = { "scaleUpPieza", "girarPieza", "accionInvalida", "piezaColocada", "explosionBomba",
 		"match3", "match4", "match5", "gemaAdquirida" };
 
-	static readonly Vector3 FingerMove = new Vector3(20, 0, 0);
+	// How far the finger first moves from the slot: past the plug-in's drag threshold.
+	static readonly Vector3 DragStart = new Vector3(20, 0, 0);
 
 	// Creates the board's objects under parent and gives the game manager MetaGameManager drives.
 	public static Match3Manager Build(Transform parent)
@@ -299,7 +300,7 @@ public static class BoardScene
 		Vector3 point = SlotPoint(game, slot);
 		FingerGestures.FingerDown(point);
 		EngineHost.RunFrame(Host.FrameTime);
-		FingerGestures.FingerMove(point + FingerMove);
+		FingerGestures.FingerMove(point + DragStart);
 		EngineHost.RunFrame(Host.FrameTime);
 		Piece piece = game.inputPiece.currentSelected;
 		if (piece != null)
