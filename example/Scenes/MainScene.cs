@@ -196,6 +196,7 @@ public static class MainScene
 		play.missionIcon = Node("MissionIcon", missions.transform).AddComponent<Image>();
 		play.scoreMissionIcon = Icon("ScoreMissionIcon", missions.transform, "score");
 		play.matchMissionIcon = Icon("MatchMissionIcon", missions.transform, "matches");
+		BoardScene.BuildRotateButtons(t);
 		return screen;
 	}
 
@@ -521,7 +522,7 @@ public static class MainScene
 		tutorial.manager = popUp;
 		GameObject dontShow = Button("OnDontShowAgainCheckBoxPressed", popUp.transform, "Don't show again");
 		tutorial.checkBoxSelected = Icon("Checked", dontShow.transform, "[x]");
-		// BOARD PART: the tutorial board (UIMatch3Tutorial) goes under popUp.transform as tutorial.controller.
+		BoardScene.BuildTutorial(tutorial);
 		return popUp;
 	}
 

@@ -15,6 +15,7 @@ public class GameplayTests : GameTest
 	// The main menu's Play with the dealing seeded: an empty board, three 2-square pieces waiting.
 	string Play(bool closeTutorial = true)
 	{
+		UnityEngine.Random.InitState(1);
 		Start("MainScene");
 		Run("wait 1", "key Space", "wait 2");
 		UnityEngine.Random.InitState(1);
@@ -68,7 +69,7 @@ public class GameplayTests : GameTest
 		Assert.Contains("screen GamePlay", shown);
 		Assert.Contains("slot 0: 2A1", shown);
 		Assert.Contains("slot 2: 2A1", shown);
-		Assert.Equal(4, DataManager.GetDataManager().GetCurrentLives());
+		Assert.Equal(LivesManager.GetInstance().maximumLives - 1, DataManager.GetDataManager().GetCurrentLives());
 		Assert.Equal(Empty, Board());
 		Assert.Contains("Score: 0", Run("show"));
 	}
@@ -126,13 +127,16 @@ public class GameplayTests : GameTest
 	{
 		Play();
 		Put(0, 0, Coin);
+		Put(2, 4, B);
 		Paint(0, Coin, Coin);
-		Paint(1, G, R);
+		Paint(1, B, B);
 		Paint(2, R, G);
 		Run("drag 0 1 0", "drag 1 0 4", "drag 2 0 6", "wait 3");
 		string shown = Run("show");
 		Assert.Contains("Coins: x2003", shown);
-		Assert.Contains("MissionAdvance: 1/", shown);
+		// The blue group completes the current mission (blue, 1 of 1): its reward waits in the Quests pop-up.
+		Assert.Equal("blue", MissionsManager.GetMissionManager().GetCurrentMissionId());
+		Assert.Contains("MissionAdvance: Missions done!", shown);
 		Assert.Contains("slot 0: ", shown);
 		Assert.DoesNotContain("slot 0: -", shown);
 	}
@@ -227,7 +231,7 @@ public class GameplayTests : GameTest
 		Run("tap UIScreenGamePlay.OnHomeButtonPressed", "tap UIPopScreenPause.OnRestartButtonPressed", "wait 1");
 		Assert.Equal(Empty, Board());
 		Assert.Contains("slot 0: 2A1", Run("show"));
-		Assert.Equal(3, DataManager.GetDataManager().GetCurrentLives());
+		Assert.Equal(LivesManager.GetInstance().maximumLives - 2, DataManager.GetDataManager().GetCurrentLives());
 
 		string menu = Run("tap UIScreenGamePlay.OnHomeButtonPressed", "tap UIPopScreenPause.OnHomeButtonPressed", "wait 3", "show");
 		Assert.Contains("screen MainMenu", menu);
@@ -238,10 +242,6 @@ public class GameplayTests : GameTest
 	public void TheTutorialTurnsThenDragsItsPieceUntilSwitchedOffAndTheMenuOpensItAgain()
 	{
 		Start("MainScene");
-		// TEMP until MainScene calls BoardScene.BuildTutorial for its tutorial pop-up.
-		UIScreenManager tutorial = Array.Find(PopUpsManager.GetInstance()._popUps, p => p._uniqueScreenId == "Tutorial");
-		if (tutorial.GetComponent<UIPopScreenTutorial>().controller == null)
-			EngineHost.Build(() => BoardScene.BuildTutorial(tutorial.GetComponent<UIPopScreenTutorial>()));
 		Run("wait 1", "key Space", "wait 2");
 		string shown = Run("tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");
 		Assert.Contains("pop-up Tutorial", shown);
