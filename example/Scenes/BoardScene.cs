@@ -200,7 +200,7 @@ public static class BoardScene
 			new ObjectPool("Square", square, 40),
 			new ObjectPool("BombBackground", BombBackgroundPrefab(), 9),
 			new ObjectPool("Explosion", ExplosionPrefab(), 9),
-			new ObjectPool("Currency", CurrencyPrefab(), 5)
+			new ObjectPool("Currency", MainScene.CurrencyPrefab(), 5)
 		};
 		return game;
 	}
@@ -524,16 +524,6 @@ public static class BoardScene
 		return prefab;
 	}
 
-	static GameObject CurrencyPrefab()
-	{
-		GameObject prefab = EngineHost.CreatePrefab("Currency");
-		prefab.AddComponent<RectTransform>();
-		prefab.AddComponent<Image>();
-		UICurrencyObject coin = prefab.AddComponent<UICurrencyObject>();
-		coin.currentDTC = prefab.AddComponent<DynamicTextureController>();
-		coin.currentDTC.resourceType = DYNAMIC_RESOURCE_TYPE.IMAGE;
-		return prefab;
-	}
 
 	static Match3Text ScoreTextPrefab()
 	{

@@ -96,10 +96,6 @@ public static class MainScene
 		for (int i = 0; i < pools.Length; i++)
 		{
 			hasCurrency |= pools[i].poolId == "Currency";
-			if (pools[i].poolId == "Currency")
-			{
-				CoinSkin(pools[i].prefab.GetComponent<UICurrencyObject>().currentDTC);
-			}
 		}
 		int extra = hasCurrency ? 1 : 2;
 		ObjectPool[] all = new ObjectPool[pools.Length + extra];
@@ -340,7 +336,7 @@ public static class MainScene
 		return prefab;
 	}
 
-	static GameObject CurrencyPrefab()
+	public static GameObject CurrencyPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("Currency");
 		prefab.AddComponent<RectTransform>();
