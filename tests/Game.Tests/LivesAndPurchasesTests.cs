@@ -178,6 +178,27 @@ public class LivesAndPurchasesTests : GameTest
 	}
 
 	[Fact]
+	public void RestoreDeliversOnlyWhatTheBillingHoldsPaid()
+	{
+		Menu();
+		Run("tap UIScreenMainMenu.OnIAPStoreButtonPressed");
+		// The restore button stays hidden over the full store (as the original): pressed from code.
+		UIPopScreenIAPs store = Object.FindObjectOfType<UIPopScreenIAPs>();
+		store.OnRestoreButtonPressed();
+		Assert.Contains("NoAdsPrice: 1.99 €", Run("show"));
+
+		// No-ads paid on another install: the billing holds it, this one's data does not.
+		StoreBilling.PayingForTests = true;
+		StoreBilling.Purchase("com.example.blocks.noads", (id, paid) => { });
+		store.OnRestoreButtonPressed();
+		store.OnRestoreButtonPressed();
+		string restored = Run("show");
+		Assert.DoesNotContain("NoAdsPrice", restored);
+		Assert.DoesNotContain("ads:", restored);
+		Assert.Single(AnalyticsBackend.Events.FindAll(e => e.name == "IAP"));
+	}
+
+	[Fact]
 	public void RedeemPopUpRefusesEveryCodeAsTheListShipsEmpty()
 	{
 		Menu(GameScenes.GamersMutual);
