@@ -46,6 +46,25 @@ public class ExternalResourcesManager : MonoBehaviour {
 		ExternalResource.OnAdded += OnResourceAdded;
 	}
 
+	// The saved users' resources (loaded before this Awake) are followed too, so a sync that drops or changes one
+	// reaches its file.
+	protected void Start() {
+		ExpoUserManager users = ExpoUserManager.GetCastedInstance<ExpoUserManager>();
+		if (users == null) {
+			return;
+		}
+		foreach (User user in users.getCurrentData().users) {
+			BasicGame[] games = { user.memoryGame, user.catsGame, user.letterSoupGame, user.triviaGame, user.hangGame };
+			foreach (BasicGame game in games) {
+				if (game != null && game.externalResources != null) {
+					foreach (ExternalResource resource in game.externalResources) {
+						OnResourceAdded(resource);
+					}
+				}
+			}
+		}
+	}
+
 	protected void OnDestroy() {
 		ExternalResource.OnAdded -= OnResourceAdded;
 	}

@@ -113,6 +113,8 @@ public class KioskTests : GameTest, IDisposable
 		Login("ana", "ana123");
 		Assert.True(File.Exists(ResourceFile("ana-card-2")));
 
+		// Dropped while the kiosk is closed: the next run's sync still reaches the file.
+		Restart("Kiosk");
 		EditAna(data =>
 		{
 			data["version"] = 2;
