@@ -23,11 +23,6 @@ public class FloatingTextBase : MonoBehaviour
 	protected float waitTime;
 	protected float elapsedTime;
 
-	public bool IsAnimating
-	{
-		get { return isAnimating; }
-	}
-
 	/// <summary>
 	/// Shows the element at start (world space) and floats it to end; with useDelay it first holds
 	/// at start for delay seconds.

@@ -33,24 +33,6 @@ public class ObjectPool
 		canGrow = grows;
 	}
 
-	/// <summary>
-	/// Clones made so far that still exist.
-	/// </summary>
-	public int CountAll()
-	{
-		RemoveDestroyed();
-		return _allObjects.Count;
-	}
-
-	/// <summary>
-	/// Clones waiting in the pool.
-	/// </summary>
-	public int CountFree()
-	{
-		RemoveDestroyed();
-		return _freeObjects.Count;
-	}
-
 	public void Preload()
 	{
 		RemoveDestroyed();

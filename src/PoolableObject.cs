@@ -15,16 +15,6 @@ public class PoolableObject : CachedMonoBehaviour
 	[NonSerialized]
 	internal bool wasSpawnedBefore;
 
-	public string PoolId
-	{
-		get { return originPool != null ? originPool.poolId : string.Empty; }
-	}
-
-	public bool IsSpawned
-	{
-		get { return isSpawned; }
-	}
-
 	/// <summary>
 	/// isFirstTime is true on the first spawn of a newly made object, false when it is reused.
 	/// </summary>
