@@ -184,47 +184,6 @@ namespace UnityEngine
 		}
 	}
 
-	public struct AnimatorStateInfo
-	{
-		string _name;
-		float _normalizedTime;
-		float _length;
-		bool _loop;
-
-		internal AnimatorStateInfo(string name, float normalizedTime, float length, bool loop)
-		{
-			_name = name;
-			_normalizedTime = normalizedTime;
-			_length = length;
-			_loop = loop;
-		}
-
-		public bool IsName(string name)
-		{
-			return _name != null && (_name == name || "Base Layer." + _name == name);
-		}
-
-		public float normalizedTime
-		{
-			get { return _normalizedTime; }
-		}
-
-		public float length
-		{
-			get { return _length; }
-		}
-
-		public bool loop
-		{
-			get { return _loop; }
-		}
-
-		public int shortNameHash
-		{
-			get { return Animator.StringToHash(_name ?? ""); }
-		}
-	}
-
 	public struct AnimatorClipInfo
 	{
 		AnimationClip _clip;
@@ -367,15 +326,6 @@ namespace UnityEngine
 		public void ResetTrigger(string name)
 		{
 			_triggers.Remove(name);
-		}
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			if (_current == null || layerIndex != 0)
-			{
-				return new AnimatorStateInfo();
-			}
-			return new AnimatorStateInfo(_current.name, NormalizedTime(), _current.clip.length, _current.clip.isLooping);
 		}
 
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)

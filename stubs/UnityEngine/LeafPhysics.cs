@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics queries (Collider2D, BoxCollider2D, CapsuleCollider2D, RaycastHit2D, Physics2D): real point and ray hit tests, no simulation.
+// Stand-in for Unity's 2D physics queries (Collider2D, CapsuleCollider2D, RaycastHit2D, Physics2D): real point and ray hit tests, no simulation.
 using System;
 using System.Collections.Generic;
 
@@ -114,32 +114,6 @@ namespace UnityEngine
 			}
 			distance = t;
 			return true;
-		}
-	}
-
-	public sealed class BoxCollider2D : Collider2D
-	{
-		Vector2 _size = new Vector2(1f, 1f);
-
-		public Vector2 size
-		{
-			get { return _size; }
-			set { _size = value; }
-		}
-
-		internal override Vector2 LocalSize
-		{
-			get { return _size; }
-		}
-
-		internal override bool ContainsLocal(Vector2 p, Vector2 size)
-		{
-			return Math.Abs(p.x) <= size.x * 0.5f && Math.Abs(p.y) <= size.y * 0.5f;
-		}
-
-		internal override bool CastLocal(Vector2 o, Vector2 d, Vector2 size, out float distance)
-		{
-			return CastBox(o, d, size.x * 0.5f, size.y * 0.5f, out distance);
 		}
 	}
 

@@ -57,21 +57,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> _predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return _predicate(); }
-		}
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour _owner;
