@@ -122,32 +122,11 @@ namespace UnityEngine
 	public sealed class CanvasGroup : Behaviour
 	{
 		float _alpha = 1f;
-		bool _interactable = true;
-		bool _blocksRaycasts = true;
-		bool _ignoreParentGroups;
 
 		public float alpha
 		{
 			get { return _alpha; }
 			set { _alpha = Mathf.Clamp01(value); }
-		}
-
-		public bool interactable
-		{
-			get { return _interactable; }
-			set { _interactable = value; }
-		}
-
-		public bool blocksRaycasts
-		{
-			get { return _blocksRaycasts; }
-			set { _blocksRaycasts = value; }
-		}
-
-		public bool ignoreParentGroups
-		{
-			get { return _ignoreParentGroups; }
-			set { _ignoreParentGroups = value; }
 		}
 	}
 
