@@ -17,7 +17,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool _activeSelf = true;
 		[NonSerialized] internal bool _limbo;
 		[NonSerialized] internal bool _dontDestroyOnLoad;
-		[NonSerialized] internal bool _destroyQueued;
 		[NonSerialized] string _tag = "Untagged";
 
 		public GameObject() : this("New Game Object")

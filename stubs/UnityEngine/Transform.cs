@@ -243,18 +243,6 @@ namespace UnityEngine
 				rotation = r * rotation;
 			}
 		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-			{
-				if (t == p)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
 	}
 
 	public class RectTransform : Transform
@@ -330,26 +318,6 @@ namespace UnityEngine
 				}
 				return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
 			}
-		}
-
-		public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-		{
-			RectTransform p = _parent as RectTransform;
-			Rect pr = p != null ? p.rect : new Rect(0f, 0f, 0f, 0f);
-			if (axis == Axis.Horizontal)
-			{
-				_sizeDelta.x = size - (_anchorMax.x - _anchorMin.x) * pr.width;
-			}
-			else
-			{
-				_sizeDelta.y = size - (_anchorMax.y - _anchorMin.y) * pr.height;
-			}
-		}
-
-		public enum Axis
-		{
-			Horizontal = 0,
-			Vertical = 1
 		}
 	}
 }

@@ -1,11 +1,10 @@
-// Stand-in for Unity's UnityEngine.UI.Text: a UI label (its string, font and size).
+// Stand-in for Unity's UnityEngine.UI.Text: a UI label (its string and font).
 namespace UnityEngine.UI
 {
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] protected string m_Text = string.Empty;
 		[SerializeField] protected Font m_Font;
-		[SerializeField] protected int m_FontSize = 14;
 
 		public virtual string text
 		{
@@ -41,17 +40,6 @@ namespace UnityEngine.UI
 				}
 				m_Font = value;
 				SetAllDirty();
-			}
-		}
-
-		public int fontSize
-		{
-			get { return m_FontSize; }
-			set
-			{
-				m_FontSize = value;
-				SetVerticesDirty();
-				SetLayoutDirty();
 			}
 		}
 	}
