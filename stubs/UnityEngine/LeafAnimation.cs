@@ -278,16 +278,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int StringToHash(string name)
-		{
-			int hash = 17;
-			for (int i = 0; i < name.Length; i++)
-			{
-				hash = hash * 31 + name[i];
-			}
-			return hash;
-		}
-
 		public void Play(string stateName)
 		{
 			Play(stateName, -1, float.NegativeInfinity);
