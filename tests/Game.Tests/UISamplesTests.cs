@@ -70,6 +70,10 @@ public class UISamplesTests : GameTest
 		Run("key Z", "key X");
 		AssertOnlyShown("Services", "PopUp6");
 		Assert.Equal(new[] { "PopUp1 True", "PopUp6 True", "PopUp1 False" }, changes);
+
+		// Shown again, it registers its listener again.
+		Run("key Space", "key Z");
+		Assert.Single(Find("PopUp1").OnStatusChanged.GetInvocationList());
 	}
 
 	[Fact]
