@@ -195,11 +195,14 @@ public class GameplayTests : GameTest
 					Put(column, row, (column + row) % 2 == 0 ? B : V);
 			}
 		}
-		Paint(0, R, P);
+		// The hole left is upright and both waiting pieces lie flat: the game goes on, as a turn makes one fit.
+		Paint(0, R, P, 1);
 		Paint(1, G, R, 0);
+		Turn(2, 0);
 		Run("drag 0 0 0", "wait 3");
 		Assert.Contains("screen GamePlay", Run("show"));
-		string over = Run("drag 1 0 1", "wait 3", "show");
+		Turn(1, 1);
+		string over = Run("drag 1 1 0", "wait 3", "show");
 		Assert.Contains("screen GameOver", over);
 		Assert.Contains("Score: 4", over);
 		Assert.Contains("Best: 4", over);
