@@ -19,7 +19,8 @@ public static class MainScene
 	public static void Build()
 	{
 		MetaGameManager meta = GameScenes.BuildManagers(true);
-		BuildScreens();
+		UIManager ui = BuildScreens();
+		BoardScene.BuildRotateButtons(Array.Find(ui._screens, screen => screen._uniqueScreenId == "GamePlay").transform);
 		Match3Manager game = BoardScene.Build(null);
 		meta.gameManager = game;
 		AddMetaPools(game);
@@ -66,7 +67,7 @@ public static class MainScene
 
 	// The UI of a game scene. Screens: Intro, MainMenu, GamePlay, GameOver, InGameStore, BootstrapScene (loading).
 	// Pop-ups: IAPs, GM_IAPs, RefillLives, Gift, NoInternet, Leaderboard, Quests, Notifications, Pause, Tutorial.
-	public static void BuildScreens()
+	public static UIManager BuildScreens()
 	{
 		GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
 		canvas.AddComponent<Canvas>();
@@ -85,6 +86,7 @@ public static class MainScene
 			BuildIAPs(root), BuildGMIAPs(root), BuildRefillLives(root), BuildGift(root), BuildNoInternet(root),
 			BuildLeaderboard(root), BuildQuests(root), BuildNotifications(root), BuildPause(root), BuildTutorial(root)
 		};
+		return ui;
 	}
 
 	// The pools MetaGameManager's screens spawn from: "Currency" (coins flying to a label) and "SkinSlot" (a bought
@@ -192,7 +194,6 @@ public static class MainScene
 		play.missionIcon = Node("MissionIcon", missions.transform).AddComponent<Image>();
 		play.scoreMissionIcon = Icon("ScoreMissionIcon", missions.transform, "score");
 		play.matchMissionIcon = Icon("MatchMissionIcon", missions.transform, "matches");
-		BoardScene.BuildRotateButtons(t);
 		return screen;
 	}
 
