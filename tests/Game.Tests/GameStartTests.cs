@@ -3,13 +3,6 @@ using Xunit;
 // Part 5: the game starts: boot to the main menu, the menu's buttons and pop-ups, the audio button, the example game.
 public class GameStartTests : GameTest
 {
-	// Started straight in MainScene, past the intro.
-	private string StartAtMenu()
-	{
-		Start("MainScene");
-		return Run("wait 1", "key Space", "wait 2", "show");
-	}
-
 	[Fact]
 	public void BootPlaysTheJingleThenLoadsTheScenesToTheMainMenu()
 	{

@@ -40,6 +40,13 @@ public abstract class GameTest : IDisposable
 		host.Start(scene);
 	}
 
+	// Started straight in MainScene, past the intro: the main menu.
+	protected string StartAtMenu()
+	{
+		Start("MainScene");
+		return Run("wait 1", "key Space", "wait 2", "show");
+	}
+
 	protected void Restart(string scene)
 	{
 		Fresh();

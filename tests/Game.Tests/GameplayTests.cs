@@ -16,8 +16,7 @@ public class GameplayTests : GameTest
 	string Play(bool closeTutorial = true)
 	{
 		UnityEngine.Random.InitState(1);
-		Start("MainScene");
-		Run("wait 1", "key Space", "wait 2");
+		StartAtMenu();
 		UnityEngine.Random.InitState(1);
 		string shown = Run("tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");
 		if (closeTutorial)
@@ -244,8 +243,7 @@ public class GameplayTests : GameTest
 	[Fact]
 	public void TheTutorialTurnsThenDragsItsPieceUntilSwitchedOffAndTheMenuOpensItAgain()
 	{
-		Start("MainScene");
-		Run("wait 1", "key Space", "wait 2");
+		StartAtMenu();
 		string shown = Run("tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");
 		Assert.Contains("pop-up Tutorial", shown);
 		Assert.Contains("Instructions: Tap the piece to turn it", shown);

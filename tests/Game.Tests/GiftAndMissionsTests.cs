@@ -6,12 +6,6 @@ using Object = UnityEngine.Object;
 // Part 8: the daily gift, missions and waves, and local notifications.
 public class GiftAndMissionsTests : GameTest
 {
-	private string StartAtMenu()
-	{
-		Start("MainScene");
-		return Run("wait 1", "key Space", "wait 2", "show");
-	}
-
 	private static void AssertOnce(string text, string part)
 	{
 		Assert.Equal(2, text.Split(new[] { part }, StringSplitOptions.None).Length);

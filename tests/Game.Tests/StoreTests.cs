@@ -7,8 +7,8 @@ public class StoreTests : GameTest
 {
 	private string OpenStore()
 	{
-		Start("MainScene");
-		return Run("wait 1", "key Space", "wait 2", "tap UIScreenMainMenu.OnInGameStoreButtonPressed", "wait 1", "show");
+		StartAtMenu();
+		return Run("tap UIScreenMainMenu.OnInGameStoreButtonPressed", "wait 1", "show");
 	}
 
 	private string Buy(int slot)
