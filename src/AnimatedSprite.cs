@@ -1,29 +1,23 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// Plays sprite sequences frame by frame on a SpriteRenderer (or UI Image) of this object. While
-/// enabled and autoUpdate is on, the current sequence advances framesPerSecond frames a second; a
-/// sequence that does not loop holds its last frame.
+/// Plays a sprite sequence frame by frame on a SpriteRenderer of this object. While enabled and
+/// autoUpdate is on, the first sequence advances framesPerSecond frames a second and holds its last frame.
 /// </summary>
 public class AnimatedSprite : MonoBehaviour
 {
 	[Serializable]
 	public class Sequence
 	{
-		public string name;
 		public Sprite[] frames = new Sprite[0];
 		public float framesPerSecond = 24.0f;
-		public bool loop = false;
 		public int currentFrame = 0;
 	}
 
 	public Sequence[] sequences = new Sequence[0];
-	public int currentSequence = 0;
 	public bool autoUpdate = true;
 	public SpriteRenderer spriteRenderer;
-	public Image image;
 
 	private float _frameTimer = 0.0f;
 
@@ -33,20 +27,16 @@ public class AnimatedSprite : MonoBehaviour
 		{
 			spriteRenderer = GetComponent<SpriteRenderer>();
 		}
-		if (image == null)
-		{
-			image = GetComponent<Image>();
-		}
 	}
 
 	void Update()
 	{
-		if (!autoUpdate)
+		if (!autoUpdate || sequences.Length == 0)
 		{
 			return;
 		}
-		Sequence sequence = GetCurrentSequence();
-		if (sequence == null || sequence.frames == null || sequence.frames.Length == 0 || sequence.framesPerSecond <= 0.0f)
+		Sequence sequence = sequences[0];
+		if (sequence.frames.Length == 0 || sequence.framesPerSecond <= 0.0f)
 		{
 			return;
 		}
@@ -61,42 +51,14 @@ public class AnimatedSprite : MonoBehaviour
 			{
 				sequence.currentFrame++;
 			}
-			else if (sequence.loop)
-			{
-				sequence.currentFrame = 0;
-			}
 			if (_frameTimer > frameTime)
 			{
 				_frameTimer = frameTime;
 			}
 		}
-		ShowCurrentFrame();
-	}
-
-	private Sequence GetCurrentSequence()
-	{
-		if (sequences == null || currentSequence < 0 || currentSequence >= sequences.Length)
-		{
-			return null;
-		}
-		return sequences[currentSequence];
-	}
-
-	private void ShowCurrentFrame()
-	{
-		Sequence sequence = GetCurrentSequence();
-		if (sequence == null || sequence.frames == null || sequence.frames.Length == 0)
-		{
-			return;
-		}
-		int frame = Mathf.Clamp(sequence.currentFrame, 0, sequence.frames.Length - 1);
 		if (spriteRenderer != null)
 		{
-			spriteRenderer.sprite = sequence.frames[frame];
-		}
-		else if (image != null)
-		{
-			image.sprite = sequence.frames[frame];
+			spriteRenderer.sprite = sequence.frames[Mathf.Clamp(sequence.currentFrame, 0, sequence.frames.Length - 1)];
 		}
 	}
 }

@@ -94,8 +94,8 @@ public class Match3Manager : GameManager
         clearGame();
         difficulty = 0;
         pieceManager.maxColor = colorsDif[difficulty];
-        if (softCurrencyProbabilityDif.Count > 0) pieceManager.softCurrencyPercent = softCurrencyProbabilityDif[difficulty];
-        if (bombsProbabilityDif.Count > 0) pieceManager.bombPercent = bombsProbabilityDif[difficulty];
+        pieceManager.softCurrencyPercent = softCurrencyProbabilityDif[difficulty];
+        pieceManager.bombPercent = bombsProbabilityDif[difficulty];
         // This subscribes each time a round is prepared and is never unsubscribed here.
         pieceManager.OnPiecesToShowComplete += afterPiecesToShowInitialized;
 

@@ -513,7 +513,6 @@ public static class BoardScene
 		explosion.explodeRenderer = flash.AddComponent<SpriteRenderer>();
 		explosion.explodeAnimation = flash.AddComponent<AnimatedSprite>();
 		AnimatedSprite.Sequence burst = new AnimatedSprite.Sequence();
-		burst.name = "burst";
 		burst.framesPerSecond = 24;
 		burst.frames = new Sprite[6];
 		for (int i = 0; i < burst.frames.Length; i++)

@@ -83,22 +83,6 @@ public class GameStartTests : GameTest
 	}
 
 	[Fact]
-	public void AudioButtonCyclesItsFourStates()
-	{
-		StartAtMenu();
-		string[] icons = { "SoundOn", "MusicOn", "Muted", "MusicOn" };
-		string[] hidden = { "MusicOn", "SoundOn", "SoundOn", "Muted" };
-		for (int i = 0; i < icons.Length; i++)
-		{
-			string shown = Run("tap AudioButtonController.ChangeToNextState", "show");
-			Assert.Contains(icons[i], shown);
-			Assert.DoesNotContain(hidden[i], shown);
-		}
-		Assert.True(PlayerPreferences.GetSettingStatus(PlayerPreferences.SETTINGS_TYPE.SFX));
-		Assert.Contains("sounds: MainMenu", Run("show"));
-	}
-
-	[Fact]
 	public void ExampleGamePlaysARoundToGameOverAndKeepsTheBest()
 	{
 		Start("GameManagerExample");

@@ -106,6 +106,11 @@ public class GiftAndMissionsTests : GameTest
 		string second = Run("wait 15", "show");
 		Assert.Contains("Coins: x2200", second);
 		Assert.DoesNotContain("pop-up Notifications", second);
+
+		// With the setting off, pausing schedules nothing.
+		PlayerPreferences.ChangeSettingStatus(PlayerPreferences.SETTINGS_TYPE.NOTIFICATIONS);
+		Run("pause");
+		Assert.Empty(DeviceNotifications.Scheduled);
 	}
 
 	[Fact]
@@ -152,16 +157,5 @@ public class GiftAndMissionsTests : GameTest
 		Assert.Equal(3u, missions.GetCurrentMissionAdvance());
 		Assert.Equal(current, missions.GetCurrentMissionId());
 		Assert.Contains("MissionAdvance: Missions done!", Run("show"));
-	}
-
-	[Fact]
-	public void ANotificationIsScheduledOnlyWhenItsSettingIsOn()
-	{
-		StartAtMenu();
-		Run("tap UIScreenMainMenu.OnPrizeButtonPressed", "tap UIPopScreenGift.OnGetRewardButtonPressed", "wait 15",
-			"tap UIPopScreenNotifications.OnCloseButtonPressed");
-		Assert.False(PlayerPreferences.GetSettingStatus(PlayerPreferences.SETTINGS_TYPE.NOTIFICATIONS));
-		Run("pause");
-		Assert.Empty(DeviceNotifications.Scheduled);
 	}
 }

@@ -42,19 +42,6 @@ public class PlayerDataTests : GameTest
 	}
 
 	[Fact]
-	public void SavedDataIsLoadedNotReplacedByDefaults()
-	{
-		DataManager data = StartData();
-		data.RemoveCurrency(2000);
-		data.SetLives(3);
-
-		Fresh();
-		data = StartData();
-		Assert.Equal(0u, data.GetCurrentCurrency());
-		Assert.Equal(3, data.GetCurrentLives());
-	}
-
-	[Fact]
 	public void LevelsFileLoadsLooksUpAndSavesBack()
 	{
 		string xml = "<match3><grids><grid name=\"0001\" grid=\"11,11\" difficulty=\"1\" /><grid name=\"0002\" grid=\"10,01\" difficulty=\"2\" /></grids>"

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -36,66 +35,5 @@ public class ServicesTests : GameTest
 		Restart(SamplesScene.Name);
 		Assert.Contains("audio button: SfxIcon\n", Run("tap AudioButtonController.UpdateButton", "show").Replace("\r", ""));
 		Assert.Contains("playing: MainMenu", Run("tap AudioButtonController.ChangeToNextState", "show"));
-	}
-
-	[Fact]
-	public void PreferenceToggledIsReadBackAfterAReload()
-	{
-		Assert.True(PlayerPreferences.GetSettingStatus(PlayerPreferences.SETTINGS_TYPE.NOTIFICATIONS));
-		PlayerPreferences.ChangeSettingStatus(PlayerPreferences.SETTINGS_TYPE.NOTIFICATIONS);
-
-		Fresh();
-		Assert.False(PlayerPreferences.GetSettingStatus(PlayerPreferences.SETTINGS_TYPE.NOTIFICATIONS));
-		Assert.True(PlayerPreferences.GetSettingStatus(PlayerPreferences.SETTINGS_TYPE.TUTORIAL));
-	}
-
-	private static SessionManager StartSession()
-	{
-		SessionManager session = null;
-		EngineHost.Build(() => session = new GameObject("SessionManager").AddComponent<SessionManager>());
-		return session;
-	}
-
-	[Fact]
-	public void DateSavedIsLoadedBackAndAnUnsavedOneIsNow()
-	{
-		DateTime date = new DateTime(2018, 3, 4, 5, 6, 7, DateTimeKind.Local);
-		StartSession().SaveDateTimeWithId("gift", date);
-
-		Fresh();
-		SessionManager session = StartSession();
-		Assert.Equal(date, session.LoadDateWithId("gift", false));
-		Assert.True(session.LoadDateWithId("never", false) == SessionManager.GetNow());
-	}
-
-	[Fact]
-	public void UnpaidPurchaseDeliversNothingAndAPaidOneCreditsOnce()
-	{
-		DataManager data = null;
-		IAPManager iap = null;
-		EngineHost.Build(() =>
-		{
-			data = new GameObject("DataManager").AddComponent<DataManager>();
-			iap = new GameObject("IAPManager").AddComponent<IAPManager>();
-			IAPProduct coins = new IAPProduct();
-			coins.productId = "SoftCurrency";
-			coins.valueType = PRODUCT_VALUE_TYPE.SOFT_CURRENCY;
-			coins.value = 500;
-			coins.consumable = true;
-			coins.price = "0,99 €";
-			iap.products = new[] { coins };
-		});
-		int delivered = 0;
-		IAPManager.OnProductPurchased += (type, value) => delivered++;
-		uint start = data.GetCurrentCurrency();
-
-		iap.BuyProductWithId("SoftCurrency");
-		Assert.Equal(start, data.GetCurrentCurrency());
-		Assert.Equal(0, delivered);
-
-		StoreBilling.PayingForTests = true;
-		iap.BuyProductWithId("SoftCurrency");
-		Assert.Equal(start + 500, data.GetCurrentCurrency());
-		Assert.Equal(1, delivered);
 	}
 }

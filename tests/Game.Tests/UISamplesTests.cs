@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -93,10 +94,10 @@ public class UISamplesTests : GameTest
 	{
 		UnityEngine.UI.Text clock = UIManager.GetInstance().GetUIScreenForId<UpdatedDateScreen>("UpdatedDateScreen")._dateText;
 		Run("key RightArrow", "key RightArrow", "key RightArrow");
-		Assert.NotEqual("", clock.text);
 		clock.text = "";
 		Run("wait 1.1");
-		Assert.NotEqual("", clock.text);
+		// The time shown is the clock's, within the second it was written.
+		Assert.True(Math.Abs((DateTime.Parse(clock.text) - DateTime.Now).TotalSeconds) < 2, clock.text);
 
 		Run("key RightArrow");
 		clock.text = "";
