@@ -49,9 +49,12 @@ public class FloatingTextBase : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Shows or hides the element; a running animation keeps it shown until it ends.
+	/// </summary>
 	protected void SwitchElement(bool enable)
 	{
-		gameObject.SetActive(enable);
+		gameObject.SetActive(enable || isAnimating);
 	}
 
 	protected virtual void Update()

@@ -53,10 +53,11 @@ public class UIPopScreenPause : UIScreen
     {
         AudioManager.PlayAudioWithId("boton");
 
+        // Hidden while the game-play screen still listens, so it shows its score label again.
+        Manager<PopUpsManager>.GetInstance().HidePopUpWithId(this.manager._uniqueScreenId);
+
         // GAME SPECIFIC: Let the game know it should present and show main menu
         Manager<MetaGameManager>.GetInstance().PresentMainMenu();
-
-        Manager<PopUpsManager>.GetInstance().HidePopUpWithId(this.manager._uniqueScreenId);
     }
 
     /// <summary>

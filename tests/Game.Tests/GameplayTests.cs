@@ -119,6 +119,26 @@ public class GameplayTests : GameTest
 		Assert.Contains("Score: 12", Run("show"));
 		Run("drag 1 5 5");
 		Assert.Equal("......../......../......../......../......../.....GG./......../........", Board());
+
+		// Twelve more groups: each placement's and group's score text floats to its end and goes back to the pool.
+		int ended = 0;
+		foreach (Match3Text text in game.scorePool.GetComponentsInChildren<Match3Text>(true))
+			text.OnEnded += t => ended++;
+		for (int group = 0; group < 12; group++)
+		{
+			int slot = (group + 2) % 3;
+			Piece piece = game.pieceManager.getShowedPieceByIndex(slot);
+			piece.colors = new Piece.EColor[piece.blocksCount];
+			for (int i = 0; i < piece.colors.Length; i++)
+				piece.colors[i] = R;
+			Turn(slot, 0);
+			Put(2, 1, R);
+			Put(3, 1, R);
+			Run("drag " + slot + " 2 2");
+		}
+		Run("wait 2");
+		Assert.Equal(24, ended);
+		Assert.Equal(5, game.scorePool.GetComponentsInChildren<Match3Text>(true).Length);
 	}
 
 	[Fact]
@@ -238,6 +258,11 @@ public class GameplayTests : GameTest
 		string menu = Run("tap UIScreenGamePlay.OnHomeButtonPressed", "tap UIPopScreenPause.OnHomeButtonPressed", "wait 3", "show");
 		Assert.Contains("screen MainMenu", menu);
 		Assert.DoesNotContain("board:", menu);
+
+		// Played again, the score label is back at once and follows the board.
+		Assert.Contains("Score: 0", Run("tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show"));
+		Paint(0, R, P);
+		Assert.Contains("Score: 2", Run("drag 0 0 0", "show"));
 	}
 
 	[Fact]
