@@ -80,8 +80,13 @@ public class ExternalResourcesManager : MonoBehaviour {
 		}
 	}
 
+	// The saved users' data keeps a downloaded file's local URI, so the next start finds it on disk.
 	protected void OnDownloadEnded(string id) {
 		downloading.Remove(getLoaderById(id));
+		ExpoUserManager users = ExpoUserManager.GetCastedInstance<ExpoUserManager>();
+		if (users != null) {
+			users.saveLocalData(false);
+		}
 	}
 
 	protected void OnResourceCleanRAMMemory(string id) {

@@ -97,6 +97,20 @@ public class KioskTests : GameTest, IDisposable
 		Assert.Equal(File.ReadAllBytes(Path.Combine(files, "card1.png")), File.ReadAllBytes(ResourceFile("ana-card-1")));
 		Assert.Equal(File.ReadAllBytes(Path.Combine(files, "card2.png")), File.ReadAllBytes(ResourceFile("ana-card-2")));
 
+		// The next runs find them on disk, with the server up (nothing is fetched) or out of reach.
+		Assert.Contains("ana-card-2.png", File.ReadAllText(Path.Combine(dataDir, "MultipleUsers.json")));
+		KioskServer.ClearLog();
+		Restart("Kiosk");
+		Run("wait 2");
+		Assert.Empty(KioskServer.RequestLog);
+		Fresh();
+		UnityEngine.EngineHost.LoadScene("Kiosk");
+		KioskServer.Stop();
+		Run("wait 2");
+		foreach (ExternalResourceLoader loader in UnityEngine.Object.FindObjectOfType<ExternalResourcesManager>().loaders)
+			Assert.True(loader.existResourceInLocal());
+		Run("server start");
+
 		EditAna(data =>
 		{
 			data["version"] = 2;
