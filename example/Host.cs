@@ -18,6 +18,9 @@ public class Host
 	// Extra commands that a scene adds (touch, drag): name -> action on the arguments.
 	public static readonly Dictionary<string, Action<string[], TextWriter>> Commands = new Dictionary<string, Action<string[], TextWriter>>();
 
+	// The UI events, other than buttons, that a scene hooks to a method ("CLASS.METHOD": pointer handlers, forms).
+	public static readonly HashSet<string> Wired = new HashSet<string>();
+
 	private readonly TextWriter output;
 
 	public Host(TextWriter output)
@@ -126,9 +129,9 @@ public class Host
 			return;
 		}
 		MonoBehaviour target = found[index];
-		if (IsButtonHidden(target, methodName))
+		if (!IsWired(target, methodName))
 		{
-			output.WriteLine("the " + methodName + " button is not shown");
+			output.WriteLine(words[1] + ": its button is not shown and no UI event of the scene calls it");
 			return;
 		}
 		foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
@@ -151,22 +154,18 @@ public class Host
 		output.WriteLine("no method " + methodName + " with " + args.Count + " arguments on " + className);
 	}
 
-	// A button the screen hides can't be pressed: the screen holds its caption [METHOD], but none is shown.
-	private static bool IsButtonHidden(MonoBehaviour target, string methodName)
+	// Only what the scene wires: a shown caption [METHOD] (or [METHOD ARG]) under the component, its button, or a
+	// UI event of Wired.
+	private static bool IsWired(MonoBehaviour target, string methodName)
 	{
-		bool hidden = false;
-		foreach (Text caption in target.GetComponentsInChildren<Text>(true))
+		foreach (Text caption in target.GetComponentsInChildren<Text>())
 		{
-			if (caption.name == "[" + methodName + "]")
+			if (caption.gameObject.activeInHierarchy && (caption.name == "[" + methodName + "]" || caption.name.StartsWith("[" + methodName + " ")))
 			{
-				if (caption.gameObject.activeInHierarchy)
-				{
-					return false;
-				}
-				hidden = true;
+				return true;
 			}
 		}
-		return hidden;
+		return Wired.Contains(target.GetType().Name + "." + methodName);
 	}
 
 	// A scene with EventSystems but none active and enabled takes no UI input.

@@ -278,6 +278,9 @@ public static class BoardScene
 			EngineHost.MousePosition = new Vector3(Number(words[1]), Number(words[2]), 0);
 		};
 		Host.ShowParts.Add(Show);
+		// The tutorial's pieces and drag handlers, the skin slots (each slot is its button), the rotate-all buttons.
+		Host.Wired.UnionWith(new[] { "UIMatch3Tutorial.RoateTutorialPiece", "UIMatch3Tutorial.RoateTutorialPiecePhase2",
+			"UIMatch3Tutorial.OnDrag", "UIMatch3Tutorial.OnDragEnded", "UISkinStoreSlot.OnSlotPressed", "Match3Manager.rotateAllPiecesLeft" });
 	}
 
 	// touch SLOT: a tap on the waiting piece in the slot.

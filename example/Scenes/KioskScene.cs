@@ -21,6 +21,8 @@ public static class KioskScene
 		EngineHost.RegisterScene("Kiosk", Build);
 		Host.Commands["server"] = ServerCommand;
 		Host.ShowParts.Add(Show);
+		// The login form.
+		Host.Wired.Add("ExpoSyncManager.login");
 	}
 
 	// The server starts with the scene's first build, not before: other scenes run without it.

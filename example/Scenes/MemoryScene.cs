@@ -19,6 +19,8 @@ public static class MemoryScene
 	{
 		EngineHost.RegisterScene(Name, Build);
 		Host.ShowParts.Add(ShowCards);
+		// Each card's EventTrigger.
+		Host.Wired.Add("Flip.pointerUp");
 	}
 
 	public static void Build()

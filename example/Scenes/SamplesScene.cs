@@ -24,6 +24,10 @@ public static class SamplesScene
 		EngineHost.RegisterScene(Name, Build);
 		Host.Commands["friendpicture"] = FriendPicture;
 		Host.ShowParts.Add(Show);
+		// The samples' buttons and the language switch.
+		Host.Wired.UnionWith(new[] { "AudioButtonController.UpdateButton", "AudioButtonController.ChangeToNextState", "OtherScreen.AddLives",
+			"OtherScreen.RemoveLives", "FaceBSceneManager.showConnectToFacebook", "FaceBSceneManager.showShareSection",
+			"FaceBSceneManager.showRequestSection", "FaceBSceneManager.showDisconnect", "GameTextManager.ChangeLanguage" });
 	}
 
 	public static void Build()

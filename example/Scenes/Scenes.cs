@@ -10,6 +10,7 @@ public static class Scenes
 	{
 		Host.ShowParts.Clear();
 		Host.Commands.Clear();
+		Host.Wired.Clear();
 		GameScenes.Register();
 		BoardScene.Register();
 		KioskScene.Register();

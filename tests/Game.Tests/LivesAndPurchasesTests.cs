@@ -211,7 +211,12 @@ public class LivesAndPurchasesTests : GameTest
 			"type ABC", "wait 0.2", "show");
 		Assert.Contains("RedeemText: Save money to get infinite lives for two days.", infinite);
 		Assert.DoesNotContain("[OnRedeemCode]", infinite);
-		Assert.Contains("not shown", Run("tap UIPopScreenGMIAPs.OnRedeemCode"));
+		// Only what the scene wires is pressed: not the code's switch, nor what a code or a purchase gives.
+		Assert.Contains("not shown", Run("tap UIPopScreenGMIAPs.SwitchRedeemButton true", "tap UIPopScreenGMIAPs.OnRedeemCode"));
+		Assert.Contains("not shown", Run("tap LivesManager.activateInfiniteLives 172800"));
+		Assert.Contains("not shown", Run("tap DataManager.AddCurrency 100000"));
+		Assert.Contains("Coins: x2000", Run("show"));
+		Assert.False(LivesManager.GetInstance().isInfiniteLivesActive());
 		Assert.Equal(3, Lives());
 	}
 
