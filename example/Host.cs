@@ -160,7 +160,7 @@ public class Host
 	{
 		foreach (Text caption in target.GetComponentsInChildren<Text>())
 		{
-			if (caption.gameObject.activeInHierarchy && (caption.name == "[" + methodName + "]" || caption.name.StartsWith("[" + methodName + " ")))
+			if (caption.name == "[" + methodName + "]" || caption.name.StartsWith("[" + methodName + " "))
 			{
 				return true;
 			}
@@ -229,7 +229,7 @@ public class Host
 			output.WriteLine((IsPopUp(screen) ? "pop-up " : "screen ") + screen._uniqueScreenId);
 			foreach (Text text in screen.GetComponentsInChildren<Text>())
 			{
-				if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
+				if (!string.IsNullOrEmpty(text.text))
 				{
 					output.WriteLine("  " + text.name + ": " + text.text.Replace("\n", " "));
 				}
@@ -252,13 +252,7 @@ public class Host
 		List<T> found = new List<T>();
 		foreach (GameObject root in EngineHost.GetRootObjects())
 		{
-			foreach (T component in root.GetComponentsInChildren<T>())
-			{
-				if (component.gameObject.activeInHierarchy)
-				{
-					found.Add(component);
-				}
-			}
+			found.AddRange(root.GetComponentsInChildren<T>());
 		}
 		return found;
 	}
