@@ -89,6 +89,7 @@ public class ExternalResourceLoader : MonoBehaviour {
 					downloadFailed = true;
 
 					Debug.LogWarning("Request is not valid with error[" + remoteRequest.error + "]");
+					remoteRequest.Dispose();
 				}
 			}
 			else

@@ -16,6 +16,14 @@ public class FlipContainer : MonoBehaviour {
 
     public void init()
     {
+        // A new deal takes the cards still on the table away.
+        foreach (Flip element in elements)
+        {
+            if (element != null)
+            {
+                DestroyImmediate(element.transform.parent.gameObject);
+            }
+        }
         elements = new List<Flip>();
         // _columns remembers the last applied column count so Update recalculates only when
         // columns changes.

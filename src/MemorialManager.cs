@@ -51,6 +51,11 @@ public class MemorialManager : MonoBehaviour {
 
         playingTime = 0;
         _pairs = remainingPairs = pairs;
+        // A restart mid-game drops the old round's selection and pending invokes, and lays the new cards out.
+        CancelInvoke();
+        firstOption = secondOption = null;
+        eventSystem.SetActive(true);
+        flipContainer.container.enabled = true;
         initializePairs(true);
     }
 
@@ -131,8 +136,8 @@ public class MemorialManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The first face-up card is held. The second is compared and input is disabled for returnTime,
-    /// so no third card can flip meanwhile.
+    /// The first face-up card is held. The second is compared and input is disabled for returnTime;
+    /// a third card tapped before that is turned back.
     /// </summary>
     protected void analizeOption(Flip nOption, bool isContent)
     {
@@ -141,6 +146,11 @@ public class MemorialManager : MonoBehaviour {
             if (firstOption == null)
             {
                 firstOption = nOption;
+            }
+            else if (secondOption != null)
+            {
+                // A third card tapped while the second was turning goes face-down again.
+                nOption.startFlip();
             }
             else
             {

@@ -30,7 +30,7 @@ public class SerializableColor {
 	}
 	public Color color {
 		get {
-			return _color;
+			return new Color (_r, _g, _b, _a);
 		}
 		set { 
 			_color = value;

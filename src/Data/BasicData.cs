@@ -18,6 +18,7 @@ namespace Data
 			if( remote.version != version || ignoreVersion )
 			{
 				updateFrom( remote, ignoreVersion );
+				version = remote.version;
 				return true;
 			}
 

@@ -51,6 +51,11 @@ public class KioskTests : GameTest, IDisposable
 		Assert.Contains("login: logged in, user id u-ana", shown);
 		Assert.Contains("current user: u-ana ana v1, memory game with 2 resource(s)", shown);
 		Assert.Contains("\"u-ana\"", File.ReadAllText(Path.Combine(dataDir, "MultipleUsers.json")));
+		// The game's version is taken with it, and the colours read as the server's.
+		JObject saved = JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "MultipleUsers.json")));
+		Assert.Equal(1, (int)saved["users"][0]["memoryGame"]["version"]);
+		UnityEngine.Color colour = ExpoSyncManager.GetInstance().localData.currentUser.interfaceColors[0].color;
+		Assert.Equal(new[] { 0.1f, 0.4f, 0.8f }, new[] { colour.r, colour.g, colour.b });
 	}
 
 	[Fact]
@@ -114,6 +119,7 @@ public class KioskTests : GameTest, IDisposable
 		EditAna(data =>
 		{
 			data["version"] = 2;
+			data["memoryGame"]["version"] = 2;
 			data["memoryGame"]["externalResources"][0]["version"] = 2;
 			data["memoryGame"]["externalResources"][0]["URI"] = "http://www.test/files/card2.png";
 		});
@@ -132,6 +138,7 @@ public class KioskTests : GameTest, IDisposable
 		EditAna(data =>
 		{
 			data["version"] = 2;
+			data["memoryGame"]["version"] = 2;
 			((JArray)data["memoryGame"]["externalResources"]).RemoveAt(1);
 		});
 		Assert.Contains("memory game with 1 resource(s)", Login("ana", "ana123"));

@@ -70,6 +70,42 @@ public class MemoryGameTests : GameTest
 	}
 
 	[Fact]
+	public void AThirdCardTurnsBackAndADealMidGameStartsClean()
+	{
+		Start(MemoryScene.Name);
+		Run("key A", "wait 1");
+		memorial = Object.FindObjectOfType<MemorialManager>();
+		Flip[] wrong = Pick(false);
+		Flip third = null;
+		foreach (Flip card in memorial.flipContainer.elements)
+		{
+			if (third == null && card != wrong[0] && card != wrong[1] && card.name != wrong[0].name && card.name != wrong[1].name)
+			{
+				third = card;
+			}
+		}
+		// A third card tapped while the second turns is turned back; the game goes on.
+		string shown = Run("tap Flip.pointerUp #" + Host.FindActive("Flip").IndexOf(wrong[0]), "tap Flip.pointerUp #" + Host.FindActive("Flip").IndexOf(wrong[1]), "tap Flip.pointerUp #" + Host.FindActive("Flip").IndexOf(third), "wait 2", "show");
+		Assert.Equal(8, shown.Split(" logo").Length - 1);
+		Assert.DoesNotContain("input off", shown);
+
+		// A deal while that pair waits to turn back starts a clean round.
+		TapCards(wrong[0], wrong[1], "0.7");
+		Run("key A", "wait 1", "show");
+		Assert.DoesNotContain("Exception", Object.FindObjectOfType<Reporter>().lastDrawn);
+		Assert.Equal(8, Host.FindActive("Flip").Count);
+		HashSet<Vector2> places = new HashSet<Vector2>();
+		foreach (Flip card in memorial.flipContainer.elements)
+		{
+			places.Add(((RectTransform)card.transform.parent).anchoredPosition);
+		}
+		Assert.Equal(8, places.Count);
+		Flip[] right = Pick(true);
+		TapCards(right[0], right[1], "1.2");
+		Assert.True(right[0] == null && right[1] == null);
+	}
+
+	[Fact]
 	public void CoroutinerRunsARoutineAcrossScenesThenGoes()
 	{
 		Start(MemoryScene.Name);
