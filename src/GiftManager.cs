@@ -291,7 +291,7 @@ public class GiftManager : Data.LocalDataManager<GiftData>
 		}
 		catch(System.Exception e)
 		{
-			continueProcessing = true;
+			continueProcessing = false;
 			
 			internetConnectionFounded = false;
 			

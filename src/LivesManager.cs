@@ -35,6 +35,10 @@ public class LivesManager : Manager<LivesManager>
 	public int maximumLives = 1;
 
 	protected bool _infiniteLives = false;
+	// The refill settings the scene gives, put back when an infinite-lives period ends.
+	protected bool _noTimerForLives = false;
+	protected bool _timerForAllLives = false;
+	protected uint _timeForLifeInSeconds = 0;
 	
 	protected int currentDays = 0;
 	protected int currentHours = 0;
@@ -49,6 +53,9 @@ public class LivesManager : Manager<LivesManager>
 	public override void StartManager()
 	{
 		_infiniteLives = infiniteLives;
+		_noTimerForLives = noTimerForLives;
+		_timerForAllLives = timerForAllLives;
+		_timeForLifeInSeconds = timeForLifeInSeconds;
 
 		Initialize();
 
@@ -288,7 +295,8 @@ public class LivesManager : Manager<LivesManager>
 		{
 			return "0";
 		}
-		return numberToTimeFormat(currentMinutes) + ":" + numberToTimeFormat(currentSeconds);
+		// Days and hours are counted in the minutes.
+		return numberToTimeFormat(currentMinutes + (currentDays * 24 + currentHours) * 60) + ":" + numberToTimeFormat(currentSeconds);
 	}
 
 	public bool isInfiniteLivesActive()
@@ -368,8 +376,8 @@ public class LivesManager : Manager<LivesManager>
 	}
 	
 	/// <summary>
-	/// When lives are still short of maximum and fromGame is false, the countdown restarts (days and
-	/// hours at zero, whole minutes) and the stored date moves on by the amount given.
+	/// When lives are still short of maximum and fromGame is false, the countdown restarts (one life's
+	/// whole minutes, split into days and hours) and the stored date moves on by the amount given.
 	/// </summary>
 	protected void gotALife(int amount = 1,bool fromGame = false)
 	{
@@ -395,9 +403,11 @@ public class LivesManager : Manager<LivesManager>
 		}
 		else if(!fromGame)
 		{
-			currentDays = 0;
-			currentHours = 0;
 			currentMinutes = (int)timeForLifeInSeconds / 60;
+			currentHours = currentMinutes / 60;
+			currentMinutes -= currentHours * 60;
+			currentDays = currentHours / 24;
+			currentHours -= currentDays * 24;
 			currentSeconds = 0;
 			updateDateOnData(amount);
 		}
@@ -502,7 +512,7 @@ public class LivesManager : Manager<LivesManager>
 		}
 		DataManager.GetDataManager().SetLives(lives);
 		
-		if (OnLifesFilled != null)
+		if (amount > 0 && OnLifesFilled != null)
 		{	
 			OnLifesFilled();
 		}
@@ -563,14 +573,14 @@ public class LivesManager : Manager<LivesManager>
 	
 	
 	/// <summary>
-	/// Clears the unlimited flags and turns the refill timer off entirely through noTimerForLives,
-	/// then fills every life.
+	/// Clears the unlimited flags and puts the scene's refill settings back, then fills every life.
 	/// </summary>
 	protected void deactivateInfiniteLives()
 	{
 		_infiniteLives = false;
-		noTimerForLives = true;
-		timerForAllLives = false;
+		noTimerForLives = _noTimerForLives;
+		timerForAllLives = _timerForAllLives;
+		timeForLifeInSeconds = _timeForLifeInSeconds;
 
 		DataManager.GetDataManager().getCurrentData().infiniteLives = _infiniteLives;
 

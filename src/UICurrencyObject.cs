@@ -65,7 +65,7 @@ public class UICurrencyObject : PoolableObject
         // Random offset up to radius around the origin so coins do not stack; the z is overwritten
         // so the offset stays in the origin's plane.
         Vector3 randomPos = Random.insideUnitSphere * radius;
-        randomPos.z = origin.position.z;
+        randomPos.z = 0.0f;
 
         if(useHLine)
         {

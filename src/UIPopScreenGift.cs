@@ -171,8 +171,8 @@ public class UIPopScreenGift : UIScreen
         while (spawnedCurrency < currency)
         {
             // Random.Range on ints excludes the upper bound, so with the default 3 each batch is 1
-            // or 2 coins.
-            int currencyToSpawnThisTry = Random.Range(1, maxCurrencyToSpawnPerTry);
+            // to 3 coins.
+            int currencyToSpawnThisTry = Random.Range(1, maxCurrencyToSpawnPerTry + 1);
             // The last batch is trimmed so exactly the reward amount is spawned; for reward 5,
             // batches 2, 2, 2 become 2, 2, 1.
             if(spawnedCurrency + currencyToSpawnThisTry > currency)

@@ -371,7 +371,7 @@ public class UIPopScreenQuest : UIScreen
                 new System.Collections.Generic.KeyValuePair<string, string>("cause", "quest")
                 );
 
-                // OnVideoAdStarted is added on every skip and never removed.
+                // Both are removed when the video's result comes.
                 AdsManager.OnVideoAdStarted += OnVideoAdStarted;
                 AdsManager.OnVideoAdFinished += OnVideoAdFinished;
                 Manager<AdsManager>.GetInstance().ShowVideo();
@@ -388,6 +388,7 @@ public class UIPopScreenQuest : UIScreen
 	{
         // Removed first so one video result is handled only once.
         AdsManager.OnVideoAdFinished -= OnVideoAdFinished;
+        AdsManager.OnVideoAdStarted -= OnVideoAdStarted;
 
 		if (result)
 		{
@@ -420,7 +421,7 @@ public class UIPopScreenQuest : UIScreen
         while (spawnedCurrency < currencyToSpawn)
         {
             // Get a random amount to spawn.
-            int currencyToSpawnThisTry = Random.Range(1, maxCurrencyToSpawnPerTry);
+            int currencyToSpawnThisTry = Random.Range(1, maxCurrencyToSpawnPerTry + 1);
             if (spawnedCurrency + currencyToSpawnThisTry > currencyToSpawn)
             {
                 // Trims the last batch so the total never goes past the reward.

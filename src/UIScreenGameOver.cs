@@ -427,6 +427,7 @@ public class UIScreenGameOver : UIScreen
         {
             // With zero lives, the counter shows the wait until the next life, and the refill
             // button timer mirrors the same text.
+            currentLivesText.gameObject.SetActive(true);
             currentLivesText.text = Manager<LivesManager>.GetInstance().getCurrentWaitTime();
             livesTextTimer.text = currentLivesText.text;
             infiniteLives.SetActive(false);

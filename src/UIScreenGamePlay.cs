@@ -151,8 +151,8 @@ public class UIScreenGamePlay : UIScreen
         }
         else
         {
-            // Unlike the game-over screen, this only swaps the text, and there is no separate
-            // timer label to mirror.
+            // Unlike the game-over screen, there is no separate timer label to mirror.
+            currentLivesText.gameObject.SetActive(true);
             currentLivesText.text = Manager<LivesManager>.GetInstance().getCurrentWaitTime();
             infiniteLives.SetActive(false);
         }

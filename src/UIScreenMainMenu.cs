@@ -175,6 +175,7 @@ public class UIScreenMainMenu : UIScreen {
 				currentLivesText.text = "x" + currentLives;
 			}
 		} else {
+			currentLivesText.gameObject.SetActive(true);
 			currentLivesText.text = LivesManager.GetInstance().getCurrentWaitTime();
 			infiniteLives.SetActive(false);
 		}

@@ -240,5 +240,11 @@ public class LivesAndPurchasesTests : GameTest
 		Assert.DoesNotContain("InfiniteLives", menu);
 		Assert.Contains("Lives: x3", menu);
 		Assert.False(LivesManager.GetInstance().isInfiniteLivesActive());
+
+		// Lives lost afterwards come back one a minute again.
+		PlayAndLeave();
+		Assert.Equal(2, Lives());
+		Run("wait 60");
+		Assert.Equal(3, Lives());
 	}
 }
