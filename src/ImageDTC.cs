@@ -107,4 +107,10 @@ public class ImageDTC : DynamicTextureController
 			UpdateController();
 		}
 	}
+
+	void OnDestroy ()
+	{
+		TexturesManager.OnThemeChanged -= OnThemeChanged;
+		TexturesManager.OnSkinChanged -= OnSkinChanged;
+	}
 }

@@ -97,4 +97,10 @@ public class SpriteDTC : DynamicTextureController
 			UpdateController();
 		}
 	}
+
+	void OnDestroy ()
+	{
+		TexturesManager.OnThemeChanged -= OnThemeChanged;
+		TexturesManager.OnSkinChanged -= OnSkinChanged;
+	}
 }

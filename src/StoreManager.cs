@@ -526,8 +526,8 @@ public class StoreManager : Data.LocalDataManager<StoreData>
 			else
 			{
 				DynamicResource skinCompare = texturesManager.GetSkin(skinData.skinId);
-				// Both skins must be known to TexturesManager, or this dereferences null.
-				if (skin.specialId == skinCompare.specialId)
+				// A skin unknown to TexturesManager shares no specialId.
+				if (skin != null && skinCompare != null && skin.specialId == skinCompare.specialId)
 				{
 					skinData.isEquipped = false;
 					currentData.UnequipSkin(skinData.skinId);

@@ -56,4 +56,9 @@ public class TextDTC : DynamicTextureController
 			UpdateController();
 		}
 	}
+
+	void OnDestroy ()
+	{
+		TexturesManager.OnThemeChanged -= OnThemeChanged;
+	}
 }

@@ -373,8 +373,10 @@ public class TexturesManager : Manager<TexturesManager> {
 		int mapId = -1;
 		if (skinsMap.TryGetValue (skinId, out mapId)) {
 			if(allSkins[mapId].isUnlocked){
-				// Clears currentSkinId even when skinId is not the current skin.
-				currentSkinId = string.Empty;
+				// Clears currentSkinId only when skinId is the current skin.
+				if (currentSkinId == skinId) {
+					currentSkinId = string.Empty;
+				}
 				allSkins[mapId].SetUnactive ();
 				Save();
 				if (OnSkinChanged != null) {
