@@ -96,7 +96,8 @@ public class Match3Manager : GameManager
         pieceManager.maxColor = colorsDif[difficulty];
         pieceManager.softCurrencyPercent = softCurrencyProbabilityDif[difficulty];
         pieceManager.bombPercent = bombsProbabilityDif[difficulty];
-        // This subscribes each time a round is prepared and is never unsubscribed here.
+        // Removed first, so a round prepared again keeps a single subscription.
+        pieceManager.OnPiecesToShowComplete -= afterPiecesToShowInitialized;
         pieceManager.OnPiecesToShowComplete += afterPiecesToShowInitialized;
 
         bombManager.resetAnimation();
@@ -311,7 +312,7 @@ public class Match3Manager : GameManager
         Vector3 originalPoint = new Vector3(piecesInitialPosition[pieceIndex].position.x, piecesInitialPosition[pieceIndex].position.y, 1);
         for (int i = 0; i < pieces.Count; i++)
         {
-            if (pieces[i].transform.position == originalPoint)
+            if (pieces[i] != null && pieces[i].transform.position == originalPoint)
             {
 				rotatePiece(pieces[i], rotateLeft);
                 break;

@@ -261,6 +261,7 @@ public class GameplayTests : GameTest
 
 		// Played again, the score label is back at once and follows the board.
 		Assert.Contains("Score: 0", Run("tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show"));
+		Assert.Single(Object.FindObjectOfType<Match3Manager>().pieceManager.OnPiecesToShowComplete.GetInvocationList());
 		Paint(0, R, P);
 		Assert.Contains("Score: 2", Run("drag 0 0 0", "show"));
 	}
