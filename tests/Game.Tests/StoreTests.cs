@@ -114,6 +114,14 @@ public class StoreTests : GameTest
 		string board = Run("tap UIScreenInGameStore.OnHomeButtonPressed", "tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");
 		Assert.Contains("looks: background day; block candy x6; board day;", board);
 
+		// The left scene's themed and skinned looks follow no later change.
+		UnityEngine.EngineHost.LoadScene("MainScene");
+		Run("wait 1");
+		foreach (System.Delegate listener in System.Delegate.Combine(TexturesManager.OnSkinChanged, TexturesManager.OnThemeChanged).GetInvocationList())
+		{
+			Assert.False(listener.Target is UnityEngine.Object && (UnityEngine.Object)listener.Target == null, listener.Method.Name);
+		}
+
 		Restart("MainScene");
 		string again = Run("wait 1", "key Space", "wait 2", "tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");
 		Assert.Contains("looks: background day; block candy x6; board day;", again);
