@@ -37,4 +37,9 @@ public class MultilanguageTextLabel : MonoBehaviour
             label.text = processedText;
         }
 	}	
+
+	private void OnDestroy()
+	{
+		GameTextManager.OnLanguagechanged -= OnLanguageChanged;
+	}
 }

@@ -41,6 +41,11 @@ public class PopUpsTester : CachedMonoBehaviour
 		}
 	}
 	
+	private void OnDestroy()
+	{
+		PopUpsManager.OnPopUpStatusChanged -= OnPopUpStatusChanged;
+	}
+	
 	private void OnPopUpStatusChanged(string popupId, bool enabled)
 	{
 		Debug.Log("PopUpStatusChanged from general tester[" + popupId + "] to [" + enabled + "]");

@@ -10,8 +10,13 @@ public class UITester : CachedMonoBehaviour
 	{
 		_currentScreenIndex = 0;
 		
-		// Subscribed to a static event and never removed, so it outlives this object.
+		// Subscribed to a static event, and removed in OnDestroy.
 		UIManager.OnScreenStatusChanged += ScreenStatusChanged;
+	}
+	
+	private void OnDestroy()
+	{
+		UIManager.OnScreenStatusChanged -= ScreenStatusChanged;
 	}
 	
 	private void ScreenStatusChanged(string screenId, bool enable)
