@@ -64,6 +64,22 @@ public abstract class GameTest : IDisposable
 		return output.ToString();
 	}
 
+	// Fails while a static event still calls a destroyed object.
+	protected static void AssertNoDestroyedListener(params Delegate[] events)
+	{
+		foreach (Delegate listeners in events)
+		{
+			if (listeners == null)
+			{
+				continue;
+			}
+			foreach (Delegate listener in listeners.GetInvocationList())
+			{
+				Assert.False(listener.Target is UnityEngine.Object && (UnityEngine.Object)listener.Target == null, listener.Method.Name);
+			}
+		}
+	}
+
 	private static void ClearStaticListeners(Assembly assembly)
 	{
 		foreach (Type type in assembly.GetTypes())

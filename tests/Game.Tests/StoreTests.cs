@@ -117,10 +117,7 @@ public class StoreTests : GameTest
 		// The left scene's themed and skinned looks follow no later change.
 		UnityEngine.EngineHost.LoadScene("MainScene");
 		Run("wait 1");
-		foreach (System.Delegate listener in System.Delegate.Combine(TexturesManager.OnSkinChanged, TexturesManager.OnThemeChanged).GetInvocationList())
-		{
-			Assert.False(listener.Target is UnityEngine.Object && (UnityEngine.Object)listener.Target == null, listener.Method.Name);
-		}
+		AssertNoDestroyedListener(TexturesManager.OnSkinChanged, TexturesManager.OnThemeChanged);
 
 		Restart("MainScene");
 		string again = Run("wait 1", "key Space", "wait 2", "tap UIScreenMainMenu.OnPlayButtonPressed", "wait 1", "show");

@@ -82,13 +82,7 @@ public class UISamplesTests : GameTest
 	{
 		EngineHost.LoadScene(SamplesScene.Name);
 		Run("wait 0.1");
-		foreach (Delegate listeners in new Delegate[] { UIManager.OnScreenStatusChanged, PopUpsManager.OnPopUpStatusChanged, GameTextManager.OnLanguagechanged })
-		{
-			foreach (Delegate listener in listeners.GetInvocationList())
-			{
-				Assert.False(listener.Target is UnityEngine.Object && (UnityEngine.Object)listener.Target == null, listener.Method.Name);
-			}
-		}
+		AssertNoDestroyedListener(UIManager.OnScreenStatusChanged, PopUpsManager.OnPopUpStatusChanged, GameTextManager.OnLanguagechanged);
 	}
 
 	[Fact]
