@@ -97,13 +97,13 @@ public class Levels{
     }
     
     public Grid[] getGridsByDifficulty(int dif){
-    	List<Grid > _grdlst = new List<Grid>();
+    	List<Grid > matchingGrids = new List<Grid>();
     	foreach(Grid g in _grids){
     		if(g.difficulty == dif){
-    				_grdlst.Add (g);
+    				matchingGrids.Add (g);
     			}
     		}
-    	return _grdlst.ToArray ();
+    	return matchingGrids.ToArray ();
     }
     
     public void addLevel(Grid level){
@@ -167,13 +167,13 @@ public class Levels{
 		}
 		
 	public PoolsXML[] getPoolsByDifficulty(int dif){
-    	List<PoolsXML > _lstp = new List<PoolsXML>();
+    	List<PoolsXML > matchingPools = new List<PoolsXML>();
     	foreach(PoolsXML p in _piecesPools){
     		if(p.difficulty == dif){
-    				_lstp.Add (p);
+    				matchingPools.Add (p);
     			}
     		}
-    	return _lstp.ToArray ();
+    	return matchingPools.ToArray ();
 		}
 	
 	public bool existPool(int poolNumber){
