@@ -31,7 +31,7 @@ public class BombPower : MonoBehaviour
 	[HideInInspector]
 	public List<Cell> neighborCells;
 
-	public void createBombOnCell(SpriteRenderer spriteRoReplace, float sizeOnScreen, float scalePercent)
+	public void createBombOnCell(SpriteRenderer spriteToReplace, float sizeOnScreen, float scalePercent)
 	{		
 		isBombActive = true;
 		currentCount = countDown;
