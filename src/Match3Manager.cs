@@ -767,11 +767,11 @@ public class Match3Manager : GameManager
     {
         if (_mustShowDebugInfo)
             Debug.Log("Checking if Lose");
-        bool loseResult = false;
-        loseResult = checkIfIsPosiblePutPieces();
+        bool canFitResult = false;
+        canFitResult = checkIfIsPosiblePutPieces();
         if (_mustShowDebugInfo)
-            Debug.Log("Can Fit Result[" + loseResult + "]");
-        if (!loseResult)
+            Debug.Log("Can Fit Result[" + canFitResult + "]");
+        if (!canFitResult)
         {
             Debug.Log("Ya perdio");
             StartCoroutine("gameOver");
