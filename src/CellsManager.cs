@@ -62,7 +62,7 @@ public class CellsManager : MonoBehaviour
 		{
 			for (int c = 0; c < columns; c++)
 			{
-				GameObject cellObject = Instantiate(cellPrefab) as GameObject;
+				GameObject cellObject = Instantiate(cellPrefab);
 				cellObject.name = "Cell_" + c + "_" + r;
 				cellObject.transform.SetParent(transform, false);
 				cellObject.transform.position = getCellPosition(c, r);
