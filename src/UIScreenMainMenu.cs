@@ -242,11 +242,11 @@ public class UIScreenMainMenu : UIScreen {
 			matchMissionIcon.SetActive (false);
 			missionIcon.gameObject.SetActive (true);
 		} else {
-			string mileIconName = MissionsManager.GetMissionManager().GetMissionPriteName(id);
-			if (mileIconName == scoreMissionIconName) {
+			string missionIconName = MissionsManager.GetMissionManager().GetMissionPriteName(id);
+			if (missionIconName == scoreMissionIconName) {
 				scoreMissionIcon.SetActive (true);
 				matchMissionIcon.SetActive (false);
-			} else if (mileIconName == matchMissionIconName) {
+			} else if (missionIconName == matchMissionIconName) {
 				scoreMissionIcon.SetActive (false);
 				matchMissionIcon.SetActive (true);
 			} else {
