@@ -231,7 +231,7 @@ public class GiftManager : Data.LocalDataManager<GiftData>
 		}
 	}
 	
-	public uint GetGitsCollectedCounter()
+	public uint GetGiftsCollectedCounter()
 	{
 		return currentData.GetGiftsCollected();
 	}

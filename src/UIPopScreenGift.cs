@@ -144,7 +144,7 @@ public class UIPopScreenGift : UIScreen
         {
             AudioManager.PlayAudioWithId("boton");
             uint reward = GiftManager.GetGiftManager().CollectGiftReward();
-            Manager<AnalyticsManager>.GetInstance().RegisterWithParameters("Gift", new KeyValuePair<string, string>("giftCounter", GiftManager.GetGiftManager().GetGitsCollectedCounter().ToString()), new KeyValuePair<string, string>("session", Manager<SessionManager>.GetInstance().GetSessionNumber().ToString()));
+            Manager<AnalyticsManager>.GetInstance().RegisterWithParameters("Gift", new KeyValuePair<string, string>("giftCounter", GiftManager.GetGiftManager().GetGiftsCollectedCounter().ToString()), new KeyValuePair<string, string>("session", Manager<SessionManager>.GetInstance().GetSessionNumber().ToString()));
             AudioManager.PlayAudioWithId("gift");
             StartCoroutine("SpawnCurrencyRoutine", reward);            
         }

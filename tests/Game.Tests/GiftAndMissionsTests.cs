@@ -132,7 +132,7 @@ public class GiftAndMissionsTests : GameTest
 		Run("tap UIScreenMainMenu.OnPrizeButtonPressed", "tap UIPopScreenGift.OnGetRewardButtonPressed", "tap UIPopScreenGift.OnGetRewardButtonPressed",
 			"wait 0.5", "tap UIPopScreenGift.OnCloseButtonPressed", "tap UIPopScreenNotifications.OnCloseButtonPressed",
 			"tap UIScreenMainMenu.OnPrizeButtonPressed", "tap UIPopScreenGift.OnGetRewardButtonPressed", "wait 15");
-		Assert.Equal(1u, GiftManager.GetGiftManager().GetGitsCollectedCounter());
+		Assert.Equal(1u, GiftManager.GetGiftManager().GetGiftsCollectedCounter());
 		Assert.Contains("Coins: x2100", Run("tap UIPopScreenGift.OnCloseButtonPressed", "show"));
 
 		Run("tap UIScreenMainMenu.OnMissionsButtonPressed", "tap UIPopScreenQuest.OnSkipMissionButtonPressed", "wait 6",
