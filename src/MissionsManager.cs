@@ -248,7 +248,7 @@ public class MissionsManager : LocalDataManager<MissionsData> {
 	}
 	//\MISSION REWAERD CONTROLLERS
 
-	public string GetMissionPriteName( String missionId )
+	public string GetMissionSpriteName( String missionId )
 	{
 		for (int i = 0; i < allMissions.Length; i++) 
 		{
@@ -258,7 +258,7 @@ public class MissionsManager : LocalDataManager<MissionsData> {
 
 		return String.Empty;
 	}
-	public string GetCurrentMissionPriteName()
+	public string GetCurrentMissionSpriteName()
 	{
 		return currentData.GetCurrentMissionSpriteName ();
 	}

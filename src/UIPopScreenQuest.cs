@@ -191,7 +191,7 @@ public class UIPopScreenQuest : UIScreen
             }
             else
             {
-                string missionIconName = MissionsManager.GetMissionManager().GetCurrentMissionPriteName();
+                string missionIconName = MissionsManager.GetMissionManager().GetCurrentMissionSpriteName();
                 if(missionIconName == scoreMissionIconName)
                 {
                     scoreMissionIcon.SetActive(true);

@@ -464,7 +464,7 @@ public class UIScreenGameOver : UIScreen
         else
         {
             // Default icons per mission.
-            string spriteName = MissionsManager.GetMissionManager().GetMissionPriteName(id);
+            string spriteName = MissionsManager.GetMissionManager().GetMissionSpriteName(id);
             if (spriteName == scoreMissionIconName)
             {
                 scoreMissionIcon.SetActive(true);

@@ -185,7 +185,7 @@ public class UIScreenGamePlay : UIScreen
         else
         {
             // Default icons per mission.
-            string spriteName = MissionsManager.GetMissionManager().GetMissionPriteName(id);
+            string spriteName = MissionsManager.GetMissionManager().GetMissionSpriteName(id);
             if (spriteName == scoreMissionIconName)
             {
                 scoreMissionIcon.SetActive(true);

@@ -242,7 +242,7 @@ public class UIScreenMainMenu : UIScreen {
 			matchMissionIcon.SetActive (false);
 			missionIcon.gameObject.SetActive (true);
 		} else {
-			string missionIconName = MissionsManager.GetMissionManager().GetMissionPriteName(id);
+			string missionIconName = MissionsManager.GetMissionManager().GetMissionSpriteName(id);
 			if (missionIconName == scoreMissionIconName) {
 				scoreMissionIcon.SetActive (true);
 				matchMissionIcon.SetActive (false);
