@@ -63,7 +63,7 @@ public class MissionsManager : LocalDataManager<MissionsData> {
 				if (OnMissionChanged != null)
 					OnMissionChanged ( currentData.GetCurrentMissionId(), true );
 			}
-			else if( IsWaveCompletedAndUrewarded() )
+			else if( IsWaveCompletedAndUnrewarded() )
 			{
 				if (_mustShowDebugInfo)
 					Debug.Log ("On Not New Data Needed any listener[" + (OnWaveChanged != null) + "]");
@@ -135,7 +135,7 @@ public class MissionsManager : LocalDataManager<MissionsData> {
 		missionSprite = GetCurrentMissionSprite ();
 		// Any pending reward shows the done text. A rewarded wave waiting for its cooldown shows
 		// no text.
-		if (IsWaveCompletedAndUrewarded () || IsMissionPendingToGetReward()) 
+		if (IsWaveCompletedAndUnrewarded () || IsMissionPendingToGetReward()) 
 		{
 			return GetDoneText ();
 		}
@@ -294,7 +294,7 @@ public class MissionsManager : LocalDataManager<MissionsData> {
 		}
 		return null;
 	}
-	public bool IsWaveCompletedAndUrewarded()
+	public bool IsWaveCompletedAndUnrewarded()
 	{
 		return currentData.IsWaveCompleteAndUnrewarded();
 	}

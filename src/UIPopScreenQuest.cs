@@ -122,7 +122,7 @@ public class UIPopScreenQuest : UIScreen
         bool isWaveCompleted = this.mmManager.IsWaveCompleted();
 		// True when the wave is complete and its reward has already been collected, so the
 		// cooldown is shown instead of a claim.
-		bool isWaveCompletedAndNotUnrewarded = !(this.mmManager.IsWaveCompletedAndUrewarded() );
+		bool isWaveCompletedAndNotUnrewarded = !(this.mmManager.IsWaveCompletedAndUnrewarded() );
         
 		// A completed wave takes over the whole pop-up; the mission panel and skip button are
 		// hidden until the next wave.
@@ -299,7 +299,7 @@ public class UIPopScreenQuest : UIScreen
 	public void OnCollectButtonPressed()
 	{
         bool isMissionPendingReward = this.mmManager.IsMissionPendingToGetReward();
-        bool isWaveCompletedAndUnrewarded = this.mmManager.IsWaveCompletedAndUrewarded();
+        bool isWaveCompletedAndUnrewarded = this.mmManager.IsWaveCompletedAndUnrewarded();
 
 
         if (_mustShowDebugInfo)

@@ -198,7 +198,7 @@ public class UIScreenMainMenu : UIScreen {
 			
 			// A completed wave waiting for its reward takes priority over a single pending mission
 			// reward.
-			bool isWavePending = MissionsManager.GetMissionManager().IsWaveCompletedAndUrewarded();
+			bool isWavePending = MissionsManager.GetMissionManager().IsWaveCompletedAndUnrewarded();
 			bool isMissionPending = MissionsManager.GetMissionManager().IsMissionPendingToGetReward();
 
 			if (_mustShowDebugInfo) {
@@ -228,7 +228,7 @@ public class UIScreenMainMenu : UIScreen {
 		ResetVibration();
 
 		mustVibrateMissionButton = MissionsManager.GetMissionManager().IsMissionPendingToGetReward() 
-			|| MissionsManager.GetMissionManager().IsWaveCompletedAndUrewarded();
+			|| MissionsManager.GetMissionManager().IsWaveCompletedAndUnrewarded();
 
 		Sprite iconSprite = null;
 		missionAdvance.text = MissionsManager.GetMissionManager().GetAdvanceText(out iconSprite);
