@@ -32,8 +32,8 @@ public class Wave {
 		missionsMap = new Dictionary<string, Mission> ();
 		for (uint i = 0; i < missionsInWave; i++) {
 			if (relatedMissionsPool.Count > 0) {
-				int indexOfReward = UnityEngine.Random.Range (0, relatedMissionsPool.Count);
-				Mission mission= relatedMissionsPool [indexOfReward];
+				int missionIndex = UnityEngine.Random.Range (0, relatedMissionsPool.Count);
+				Mission mission= relatedMissionsPool [missionIndex];
 				mission.Reset (waveNumber);
 				relatedMissions.Add (mission);
 				missionsMap.Add (mission.missionId, mission);
@@ -41,7 +41,7 @@ public class Wave {
 
 				// Removing the drawn entry from the local copy keeps a mission from being picked
 				// twice, so missionsMap.Add never sees a duplicate id from this loop.
-				relatedMissionsPool.RemoveAt (indexOfReward);
+				relatedMissionsPool.RemoveAt (missionIndex);
 			} else {
 				break;
 			}

@@ -408,9 +408,9 @@ public class MissionsManager : LocalDataManager<MissionsData> {
 			
 			// Goes negative once the cooldown has passed. E.g. last wave at 10:00, cooldown 5, now
 			// 10:03 leaves 2 minutes.
-			TimeSpan timePassed = lastWaveCompletedDate.AddMinutes (cooldownBetweenWavesInMinutes) - now;
+			TimeSpan timeToNextWave = lastWaveCompletedDate.AddMinutes (cooldownBetweenWavesInMinutes) - now;
 
-			return timePassed;
+			return timeToNextWave;
 		}
 
 		return new TimeSpan(now.Ticks);
