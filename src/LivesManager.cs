@@ -31,7 +31,7 @@ public class LivesManager : Manager<LivesManager>
 	/// Seconds per life, or for the whole refill when timerForAllLives is on; with infinite lives
 	/// active it holds that mode's duration instead.
 	/// </summary>
-	public uint timeForLifeInSeconds = (int)30;
+	public uint timeForLifeInSeconds = 30;
 	public int maximumLives = 1;
 
 	protected bool _infiniteLives = false;
