@@ -34,12 +34,12 @@ public class TextDTC : DynamicTextureController
 		{
 			// resourceId receives the id of the theme the font came from, so a later event for
 			// that same theme is skipped.
-			Font spr = Manager<TexturesManager>.GetInstance().GetCurrentThemeFont(out resourceId);
+			Font font = Manager<TexturesManager>.GetInstance().GetCurrentThemeFont(out resourceId);
 
-			if(_mustShowDebugInfo){Debug.Log("THEME FONT["+(spr != null?spr.name:"NOT")+"] obtained.");}
-			if(spr != null)
+			if(_mustShowDebugInfo){Debug.Log("THEME FONT["+(font != null?font.name:"NOT")+"] obtained.");}
+			if(font != null)
 			{
-				text.font = spr;
+				text.font = font;
 				// Forces the Text to rebuild its mesh with the new font's glyphs.
 				text.SetAllDirty();
 
