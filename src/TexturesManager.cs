@@ -466,12 +466,12 @@ public class TexturesManager : Manager<TexturesManager> {
 			if(_mustShowDebugInfo)
 				Debug.Log("Creating spritesheet for ["+resource.resourceId+"] with ["+resource.textureName+"]");
 			
-			Texture2D thumb = Resources.Load<Texture2D>(path + resource.textureName);
+			Texture2D texture = Resources.Load<Texture2D>(path + resource.textureName);
 			TextAsset asset = Resources.Load<TextAsset>(path + resource.textAssetName);
 			
-			if(asset != null && thumb != null){
+			if(asset != null && texture != null){
 				SpriteSheetDatas datas = JsonUtility.FromJson<SpriteSheetDatas>(asset.text);
-				SpriteSheet sheet = new SpriteSheet(thumb, datas);
+				SpriteSheet sheet = new SpriteSheet(texture, datas);
 				spritesheetsMap.Add(resource.textureName, sheet);
 				
 				allSpriteSheets.Add(sheet);
