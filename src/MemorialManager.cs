@@ -91,14 +91,14 @@ public class MemorialManager : MonoBehaviour {
     {
         List<Texture2D> images = new List<Texture2D>(_images);
         List<Texture2D> pairsImages = new List<Texture2D>();
-        int _rand = 0;
+        int randomIndex = 0;
 
         for (int i = 0; i < _pairs; i++)
         {            
             // Max is exclusive, and the picked texture is removed so no image serves two pairs.
-            _rand = UnityEngine.Random.Range(0, images.Count);
-            pairsImages.Add(images[_rand]);
-            images.RemoveAt(_rand);
+            randomIndex = UnityEngine.Random.Range(0, images.Count);
+            pairsImages.Add(images[randomIndex]);
+            images.RemoveAt(randomIndex);
         }
 
         List<int> indexes = new List<int>();
@@ -110,19 +110,19 @@ public class MemorialManager : MonoBehaviour {
 
         for (int i = 0; i < pairsImages.Count; i++)
         {
-            _rand = UnityEngine.Random.Range(0, indexes.Count);
-            flipContainer.elements[indexes[_rand]].contentImage.sprite = Sprite.Create(pairsImages[i], new Rect(0, 0, pairsImages[i].width, pairsImages[i].height), new Vector2(.5f, .5f));
-            flipContainer.elements[indexes[_rand]].contentImage.preserveAspect = true;
+            randomIndex = UnityEngine.Random.Range(0, indexes.Count);
+            flipContainer.elements[indexes[randomIndex]].contentImage.sprite = Sprite.Create(pairsImages[i], new Rect(0, 0, pairsImages[i].width, pairsImages[i].height), new Vector2(.5f, .5f));
+            flipContainer.elements[indexes[randomIndex]].contentImage.preserveAspect = true;
             // The GameObject name is the pair index, and analizeOption compares names to detect a
             // match.
-            flipContainer.elements[indexes[_rand]].name = i.ToString();
-            indexes.RemoveAt(_rand);
+            flipContainer.elements[indexes[randomIndex]].name = i.ToString();
+            indexes.RemoveAt(randomIndex);
 
-            _rand = UnityEngine.Random.Range(0, indexes.Count);
-            flipContainer.elements[indexes[_rand]].contentImage.sprite = Sprite.Create(pairsImages[i], new Rect(0, 0, pairsImages[i].width, pairsImages[i].height), new Vector2(.5f, .5f));
-            flipContainer.elements[indexes[_rand]].contentImage.preserveAspect = true;
-            flipContainer.elements[indexes[_rand]].name = i.ToString();
-            indexes.RemoveAt(_rand);
+            randomIndex = UnityEngine.Random.Range(0, indexes.Count);
+            flipContainer.elements[indexes[randomIndex]].contentImage.sprite = Sprite.Create(pairsImages[i], new Rect(0, 0, pairsImages[i].width, pairsImages[i].height), new Vector2(.5f, .5f));
+            flipContainer.elements[indexes[randomIndex]].contentImage.preserveAspect = true;
+            flipContainer.elements[indexes[randomIndex]].name = i.ToString();
+            indexes.RemoveAt(randomIndex);
         }
     }
 
