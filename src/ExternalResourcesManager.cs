@@ -90,15 +90,15 @@ public class ExternalResourcesManager : MonoBehaviour {
 	}
 
 	protected void OnResourceCleanRAMMemory(string id) {
-		ExternalResourceLoader request = getLoaderById(id);
-		if (request != null) {
-			request.cancelDownload();
-			request.releaseRAM();
+		ExternalResourceLoader loader = getLoaderById(id);
+		if (loader != null) {
+			loader.cancelDownload();
+			loader.releaseRAM();
 		}
 	}
 
 	protected void OnRemoveResource(string id) {
-		ExternalResourceLoader request = getLoaderById(id);
+		ExternalResourceLoader loader = getLoaderById(id);
 		ExternalResource resource = getResourceById(id);
 		if (resource != null) {
 			resource.OnCleanRAMMemory -= OnResourceCleanRAMMemory;
@@ -106,25 +106,25 @@ public class ExternalResourcesManager : MonoBehaviour {
 			resource.OnEraseLocalFile -= OnResourceEraseLocalFile;
 			resources.Remove(resource);
 		}
-		if (request != null) {
-			request.cancelDownload();
-			request.releaseRAM();
-			request.eraseLocalFile();
-			loaders.Remove(request);
-			downloading.Remove(request);
-			GameObject.Destroy(request.gameObject);
+		if (loader != null) {
+			loader.cancelDownload();
+			loader.releaseRAM();
+			loader.eraseLocalFile();
+			loaders.Remove(loader);
+			downloading.Remove(loader);
+			GameObject.Destroy(loader.gameObject);
 		}
 	}
 
 	protected void OnResourceEraseLocalFile(string id) {
-		ExternalResourceLoader request = getLoaderById(id);
-		if (request != null) {
-			request.cancelDownload();
-			request.releaseRAM();
-			request.eraseLocalFile();
+		ExternalResourceLoader loader = getLoaderById(id);
+		if (loader != null) {
+			loader.cancelDownload();
+			loader.releaseRAM();
+			loader.eraseLocalFile();
 			// Fetched again by Update, once the resource has taken its new URI.
-			if (!downloading.Contains(request)) {
-				downloading.Add(request);
+			if (!downloading.Contains(loader)) {
+				downloading.Add(loader);
 			}
 		}
 	}
