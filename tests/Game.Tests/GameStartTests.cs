@@ -1,6 +1,6 @@
 using Xunit;
 
-// Part 5: the game starts: boot to the main menu, the menu's buttons and pop-ups, the audio button, the example game.
+// The game starts: boot to the main menu, the menu's buttons and pop-ups, the audio button, the example game.
 public class GameStartTests : GameTest
 {
 	[Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Part 6: a game on the board, played from the main menu with touch and drag and read with show.
+// A game on the board, played from the main menu with touch and drag and read with show.
 public class GameplayTests : GameTest
 {
 	const Piece.EColor R = Piece.EColor.RED, P = Piece.EColor.PINK, G = Piece.EColor.GREEN, B = Piece.EColor.BLUE,

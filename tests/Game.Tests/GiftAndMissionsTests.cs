@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Part 8: the daily gift, missions and waves, and local notifications.
+// The daily gift, missions and waves, and local notifications.
 public class GiftAndMissionsTests : GameTest
 {
 	private static void AssertOnce(string text, string part)

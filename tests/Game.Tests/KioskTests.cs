@@ -3,7 +3,7 @@ using System.IO;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// Part 10: the kiosk's login and sync against the server stand-in on loopback (its own server a test, any free
+// The kiosk's login and sync against the server stand-in on loopback (its own server a test, any free
 // port, over a copy of the sample data file the test may edit).
 public class KioskTests : GameTest, IDisposable
 {

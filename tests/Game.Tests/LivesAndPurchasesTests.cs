@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Part 7: lives over time, the refill pop-up, videos and ads, the IAP store and redeem codes (MainScene: 3 lives, 60 s
+// Lives over time, the refill pop-up, videos and ads, the IAP store and redeem codes (MainScene: 3 lives, 60 s
 // each; GamersMutual: the same with the code pop-up instead of the store).
 public class LivesAndPurchasesTests : GameTest
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Part 3: the memory card game, Coroutiner, the log viewer hook, and the pool rules the screens and the board rest on.
+// The memory card game, Coroutiner, the log viewer hook, and the pool rules the screens and the board rest on.
 public class MemoryGameTests : GameTest
 {
 	private MemorialManager memorial;

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Part 1: the player's data across restarts, and the levels file.
+// The player's data across restarts, and the levels file.
 public class PlayerDataTests : GameTest
 {
 	private DataManager StartData()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Part 4: the services' own jobs (text label, audio button) in the Samples scene, and the rules they rest on.
+// The services' own jobs (text label, audio button) in the Samples scene, and the rules they rest on.
 public class ServicesTests : GameTest
 {
 	[Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Part 9: the in-game store: skins bought with coins, theme pieces, themes, and the looks that follow them.
+// The in-game store: skins bought with coins, theme pieces, themes, and the looks that follow them.
 // The scene's store: block skins classic (owned), candy 300, stone 500, neon 800; coin skins gold (owned), ruby 200;
 // themes day (owned), night, forest, each won with 3 pieces.
 public class StoreTests : GameTest

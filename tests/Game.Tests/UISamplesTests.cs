@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Part 2: the UI framework through its sample scripts in the Samples scene.
+// The UI framework through its sample scripts in the Samples scene.
 public class UISamplesTests : GameTest
 {
 	private readonly List<string> changes = new List<string>();
