@@ -283,10 +283,9 @@ public static class MainScene
 	// A skin in the store: its image, the price (locked), "equipped".
 	static UISkinStoreSlot SkinSlotPrefabForStore()
 	{
-		UISkinStoreSlot slot = null;
 		GameObject prefab = EngineHost.CreatePrefab("SkinSlot");
 		prefab.AddComponent<RectTransform>();
-		slot = prefab.AddComponent<UISkinStoreSlot>();
+		UISkinStoreSlot slot = prefab.AddComponent<UISkinStoreSlot>();
 		slot.skinImage = Node("Skin", prefab.transform).AddComponent<Image>();
 		slot.blockedHolder = Node("Locked", prefab.transform);
 		slot.blockedImage = slot.blockedHolder.AddComponent<Image>();
