@@ -296,7 +296,7 @@ public static class MainScene
 		return slot;
 	}
 
-	// A theme in the store: its picture, the pieces won (10 blocks), the "pieces left" text, "equipped".
+	// A theme in the store: its picture, the pieces won (a block each), the "pieces left" text, "equipped".
 	static UIThemeStoreSlot ThemeSlotPrefab()
 	{
 		GameObject prefab = EngineHost.CreatePrefab("ThemeSlot");

@@ -17,7 +17,7 @@
 // - Objects are built with messages deferred inside Build/LoadScene (fields set before Awake). Prefab contents: build
 //   them inside EngineHost.Build, or parent the new child under the prefab before adding components.
 // - EngineHost.Reset also calls every `static void ResetState()` (any visibility, no parameters) declared by a class
-//   in a UnityEngine* namespace of this assembly: stand-ins with static state (Screen, Network, GUI ...) reset there.
+//   in a UnityEngine* namespace of this assembly: stand-ins with static state (Screen, Network ...) reset there.
 // - DeviceNow (what UnbiasedTime reads) starts at the real clock plus the lead over it saved at the last
 //   SetApplicationPause(true) in persistentDataPath, and advances with the frames run.
 // - Debug output goes to Console.Error (stdout stays for the host's own output) and to Application.logMessageReceived.

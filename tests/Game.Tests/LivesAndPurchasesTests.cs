@@ -182,7 +182,7 @@ public class LivesAndPurchasesTests : GameTest
 	{
 		Menu();
 		Run("tap UIScreenMainMenu.OnIAPStoreButtonPressed");
-		// The restore button stays hidden over the full store (as the original): pressed from code.
+		// The restore button stays hidden over the full store: pressed from code.
 		UIPopScreenIAPs store = Object.FindObjectOfType<UIPopScreenIAPs>();
 		store.OnRestoreButtonPressed();
 		Assert.Contains("NoAdsPrice: 1.99 €", Run("show"));
